@@ -12,10 +12,50 @@ public abstract class EngineTest : IDisposable
 	private readonly StringWriter _log = new StringWriter();
 	private readonly TextWriter _console = Console.Out;
 
+	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "valbezo-tests", Guid.NewGuid().ToString("N"));
+
 	protected EngineTest()
 	{
 		EngineLoop.Reset();
 		Console.SetOut(_log);
+		Application.platform = RuntimePlatform.LinuxPlayer;
+		AndroidJavaObject.Answers.Clear();
+		Restart();
+	}
+
+	/// <summary>A new start of the game: the save is read anew and the SDK's singletons and statics
+	/// are made again, as in a new process.</summary>
+	protected void Restart()
+	{
+		Application.persistentDataPath = DataPath;
+		foreach (Type type in typeof(ValbezoDebug).Assembly.GetTypes())
+		{
+			System.Reflection.FieldInfo instance = type.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			if (instance != null && !type.ContainsGenericParameters)
+				instance.SetValue(null, null);
+		}
+		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
+		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
+		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);
+		SetStatic(typeof(ValbezoGlobalTimeManager), "_TimerList", new System.Collections.Generic.List<ValbezoTimer>());
+	}
+
+	/// <summary>What the platform's Java plug-in answers on the Android device stand-in.</summary>
+	protected static void OnAndroid(string method, Func<object[], object> answer)
+	{
+		Application.platform = RuntimePlatform.Android;
+		AndroidJavaObject.Answers["com.valbezo.platformbridge.PlatformBridgePlugin." + method] = answer;
+	}
+
+	/// <summary>Platform variables of the platform's Java plug-in, on the Android device stand-in.</summary>
+	protected static void PlatformVariables(params string[] nameValues)
+	{
+		OnAndroid("getBuildConfigVariable", a => { int i = Array.IndexOf(nameValues, a[0]); return i >= 0 && i % 2 == 0 ? nameValues[i + 1] : null; });
+	}
+
+	protected static void SetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, value);
 	}
 
 	public virtual void Dispose()

@@ -1,0 +1,45 @@
+// Stand-in for Unity's AndroidJNI and AndroidJNIHelper: raw JNI calls, on a device with no Java
+// plug-ins, reach the stand-in AndroidJavaObject that a handle names (see AndroidJavaObject).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class AndroidJNI
+	{
+		private static readonly List<object> _handles = new List<object> { null };
+
+		internal static IntPtr Register(object o)
+		{
+			_handles.Add(o);
+			return new IntPtr(_handles.Count - 1);
+		}
+
+		public static IntPtr GetMethodID(IntPtr clazz, string name, string sig)
+		{
+			return Register(name);
+		}
+
+		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
+		{
+			object[] values = Array.ConvertAll(args, a => a.l == IntPtr.Zero ? a.obj : _handles[a.l.ToInt32()]);
+			((AndroidJavaObject)_handles[obj.ToInt32()]).Invoke((string)_handles[methodID.ToInt32()], values);
+			return IntPtr.Zero;
+		}
+	}
+
+	public static class AndroidJNIHelper
+	{
+		public static jvalue[] CreateJNIArgArray(object[] args)
+		{
+			return Array.ConvertAll(args, a => a is AndroidJavaObject ? new jvalue { l = ((AndroidJavaObject)a).GetRawObject() } : new jvalue { obj = a });
+		}
+	}
+
+	public struct jvalue
+	{
+		public IntPtr l;
+		/// <summary>Stand-in only: a value that is not a Java object (an array), kept as it is.</summary>
+		internal object obj;
+	}
+}

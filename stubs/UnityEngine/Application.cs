@@ -1,0 +1,69 @@
+// Stand-in for Unity's Application. This machine is not Android and not an editor: platform is
+// LinuxPlayer unless a test sets it (the setters are stand-in only).
+using System;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		private static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent");
+
+		/// <summary>The setter is stand-in only.</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+
+		/// <summary>The setter is stand-in only: a new folder, or the same one again, is read anew, as
+		/// at a new start of the game.</summary>
+		public static string persistentDataPath
+		{
+			get { return _persistentDataPath; }
+			set
+			{
+				_persistentDataPath = value;
+				Directory.CreateDirectory(value);
+				PlayerPrefs.Unload();
+			}
+		}
+
+		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+				{
+					case "fr": return SystemLanguage.French;
+					case "de": return SystemLanguage.German;
+					case "it": return SystemLanguage.Italian;
+					case "es": return SystemLanguage.Spanish;
+					case "pt": return SystemLanguage.Portuguese;
+					case "ru": return SystemLanguage.Russian;
+					case "en": return SystemLanguage.English;
+					default: return SystemLanguage.Unknown;
+				}
+			}
+		}
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor,
+		WindowsEditor,
+		LinuxPlayer,
+		Android
+	}
+
+	public enum SystemLanguage
+	{
+		English,
+		French,
+		German,
+		Italian,
+		Portuguese,
+		Russian,
+		Spanish,
+		Unknown
+	}
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class LocalisationTests : EngineTest
+{
+	[Fact]
+	public void ShippedEnglishTextIsFound()
+	{
+		Assert.Equal("Loading...", ValbezoLocManager.GetLocalisation("Loader_Description"));
+		Assert.Equal("No_Such_Key", ValbezoLocManager.GetLocalisation("No_Such_Key"));
+		Assert.Equal(string.Empty, ValbezoLocManager.GetLocalisation(string.Empty));
+		Assert.Equal(new[] { SystemLanguage.English }, ValbezoLocManager._listLanguagesDisplayed);
+	}
+
+	[Fact]
+	public void ForcingALanguageReloadsAndALabelFollows()
+	{
+		GameObject go = new GameObject("Label");
+		UILabel label = go.AddComponent<UILabel>();
+		UILabelValbezo loc = go.AddComponent<UILabelValbezo>();
+		loc.KeyLoc = "ExitGameConfirmPopup_Title";
+		Assert.Equal("Quit", label.text);
+
+		List<string> events = new List<string>();
+		ValbezoLocManager.LanguageHasChanged preloading = () => events.Add("preloading");
+		ValbezoLocManager.LanguageHasChanged gui = () => events.Add("gui");
+		ValbezoLocManager.EventLanguageHasChangedForPreloading += preloading;
+		ValbezoLocManager.EventLanguageHasChangedForGUI += gui;
+		try
+		{
+			label.text = "changed";
+			// French is not shipped: English stays, and everything is told.
+			ValbezoLocManager.ForceCurrentLanguage(SystemLanguage.French, true);
+		}
+		finally
+		{
+			ValbezoLocManager.EventLanguageHasChangedForPreloading -= preloading;
+			ValbezoLocManager.EventLanguageHasChangedForGUI -= gui;
+		}
+		Assert.Equal(new[] { "preloading", "gui" }, events);
+		Assert.Equal(SystemLanguage.French, ValbezoLocManager.GetActualLanguage());
+		Assert.Equal("ENG", ValbezoLocManager.GetSuffix());
+		Assert.Equal("Quit", label.text);
+
+		label.text = "42%";
+		loc.KeyLoc = string.Empty;
+		Assert.Equal("42%", label.text);
+	}
+}
