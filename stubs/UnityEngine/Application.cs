@@ -26,6 +26,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Stand-in only: whether Quit was called, which ends a host's run.</summary>
+		public static bool quitCalled { get; set; }
+
+		public static void Quit()
+		{
+			Debug.Log("[Application] Quit");
+			quitCalled = true;
+		}
+
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
 		public static SystemLanguage systemLanguage

@@ -54,6 +54,7 @@ namespace UnityEngine
 			Time.time = 0;
 			Time.deltaTime = 0;
 			Gizmos.Reset();
+			Application.quitCalled = false;
 		}
 
 		private static bool IsRunning(MonoBehaviour b)

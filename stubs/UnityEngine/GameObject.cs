@@ -28,9 +28,9 @@ namespace UnityEngine
 			get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
-		public T AddComponent<T>() where T : Component, new()
+		public T AddComponent<T>() where T : Component
 		{
-			T component = new T();
+			T component = (T)Activator.CreateInstance(typeof(T), true);
 			Attach(component);
 			if (component is MonoBehaviour && activeInHierarchy)
 				((MonoBehaviour)(object)component).Activate();
@@ -41,6 +41,12 @@ namespace UnityEngine
 		{
 			component._gameObject = this;
 			_components.Add(component);
+		}
+
+		/// <summary>The active object of that name.</summary>
+		public static GameObject Find(string name)
+		{
+			return EngineLoop.Objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 		}
 
 		public T GetComponent<T>()
