@@ -54,6 +54,28 @@ public abstract class EngineTest : IDisposable
 		OnAndroid("getBuildConfigVariable", a => { int i = Array.IndexOf(nameValues, a[0]); return i >= 0 && i % 2 == 0 ? nameValues[i + 1] : null; });
 	}
 
+	/// <summary>Runs frames until the condition holds, giving the background downloads time.</summary>
+	protected static void RunUntil(Func<bool> condition, int maxFrames = 1000)
+	{
+		for (int i = 0; i < maxFrames && !condition(); ++i)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+		Assert.True(condition(), "condition not reached");
+	}
+
+	/// <summary>A build config variable as a build would define it (null: not defined).</summary>
+	protected static void BuildConfig(string name, string value)
+	{
+		var variables = (System.Collections.Generic.Dictionary<string, string>)typeof(BuildConfigVariables)
+			.GetField("_variables", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(BuildConfigVariables.Instance);
+		if (value == null)
+			variables.Remove(name);
+		else
+			variables[name] = value;
+	}
+
 	protected static void SetStatic(Type type, string field, object value)
 	{
 		type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, value);

@@ -233,6 +233,13 @@ using Valbezo;
 			Application.Quit ();
 		}
 
+		// The Google Play driver resumes its retried download when the application comes back.
+		void OnApplicationPause(bool bPause)
+		{
+			if (_lastAssetBundle != null && _lastAssetBundle._driver is LoaderGooglePlay)
+				((LoaderGooglePlay)_lastAssetBundle._driver).OnApplicationPause(bPause);
+		}
+
 		void OnRetryClick ()
 		{
             if (_cachingAssetBundle)

@@ -2,6 +2,7 @@
 // LinuxPlayer unless a test sets it (the setters are stand-in only).
 using System;
 using System.Globalization;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -33,6 +34,21 @@ namespace UnityEngine
 		{
 			Debug.Log("[Application] Quit");
 			quitCalled = true;
+		}
+
+		/// <summary>Stand-in only: the host builds each scene that LoadLevelAsync may load, under its name.</summary>
+		public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+
+		/// <summary>Stand-in only: the name of the last scene loaded.</summary>
+		public static string loadedLevelName { get; internal set; }
+
+		/// <summary>Over two frames: the objects DontDestroyOnLoad did not keep are destroyed, then
+		/// the scene the host registered under that name is built.</summary>
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			AsyncOperation operation = new AsyncOperation();
+			EngineLoop.SceneLoads.Add(new KeyValuePair<string, AsyncOperation>(levelName, operation));
+			return operation;
 		}
 
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }

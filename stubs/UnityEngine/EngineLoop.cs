@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
 		private static readonly List<Object> _toDestroy = new List<Object>();
+		internal static readonly List<KeyValuePair<string, AsyncOperation>> SceneLoads = new List<KeyValuePair<string, AsyncOperation>>();
 
 		/// <summary>Stand-in only: runs one frame of deltaTime seconds.</summary>
 		public static void RunFrame(float deltaTime = 1f / 60f)
@@ -18,6 +19,7 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Input.BeginFrame();
+			StepSceneLoads();
 			List<MonoBehaviour> behaviours = Objects.Where(go => go.activeInHierarchy)
 				.SelectMany(go => go._components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour b in behaviours)
@@ -50,11 +52,46 @@ namespace UnityEngine
 					DestroyNow(go);
 			Objects.Clear();
 			Coroutines.Clear();
+			SceneLoads.Clear();
+			Application.scenes.Clear();
+			Application.loadedLevelName = null;
 			_toDestroy.Clear();
 			Time.time = 0;
 			Time.deltaTime = 0;
 			Gizmos.Reset();
 			Application.quitCalled = false;
+		}
+
+		/// <summary>Stand-in only: the application is paused or resumed; every behaviour gets OnApplicationPause.</summary>
+		public static void SendApplicationPause(bool paused)
+		{
+			foreach (GameObject go in Objects.Where(o => o.activeInHierarchy).ToList())
+				foreach (MonoBehaviour b in go._components.OfType<MonoBehaviour>().ToList())
+					Messages.Call(b, "OnApplicationPause", paused);
+		}
+
+		private static void StepSceneLoads()
+		{
+			foreach (KeyValuePair<string, AsyncOperation> load in SceneLoads.ToList())
+			{
+				AsyncOperation operation = load.Value;
+				if (operation.progress < 0.5f)
+				{
+					operation.progress = 0.5f;
+					continue;
+				}
+				SceneLoads.Remove(load);
+				foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o._keptOnLoad).ToList())
+					DestroyNow(go);
+				System.Action build;
+				if (Application.scenes.TryGetValue(load.Key, out build))
+					build();
+				else
+					Debug.LogError("Level '" + load.Key + "' couldn't be loaded because it has not been added to the build settings.");
+				Application.loadedLevelName = load.Key;
+				operation.progress = 1f;
+				operation.isDone = true;
+			}
 		}
 
 		private static bool IsRunning(MonoBehaviour b)

@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> _components = new List<Component>();
 		private bool _activeSelf = true;
+		internal bool _keptOnLoad;
 
 		public GameObject() : this("New Game Object") { }
 

@@ -32,6 +32,13 @@ namespace UnityEngine
 				EngineLoop.QueueDestroy(obj);
 		}
 
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			if (go != null)
+				go._keptOnLoad = true;
+		}
+
 		public static Object Instantiate(Object original)
 		{
 			Component component = original as Component;

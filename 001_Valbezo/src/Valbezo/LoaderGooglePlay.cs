@@ -42,7 +42,7 @@ namespace Valbezo
 			return true;
 		}
 		
-		void OnApplicationPause(bool bPause)
+		public void OnApplicationPause(bool bPause)
 		{
 			if (!bPause && _resumeCallback!= null)
 			{
