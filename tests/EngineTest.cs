@@ -34,7 +34,8 @@ public abstract class EngineTest : IDisposable
 			if (instance != null && !type.ContainsGenericParameters)
 				instance.SetValue(null, null);
 		}
-		((System.Collections.ICollection)typeof(NotificationsManager).GetField("_pendingPopups", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetType().GetMethod("Clear").Invoke(typeof(NotificationsManager).GetField("_pendingPopups", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null), null);
+		object popupQueue = typeof(NotificationsManager).GetField("_pendingPopups", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		popupQueue.GetType().GetMethod("Clear").Invoke(popupQueue, null);
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);

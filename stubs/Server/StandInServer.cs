@@ -1,5 +1,6 @@
 // Stand-in for the studio's servers, on 127.0.0.1 only: serves the files of a folder (the asset
-// bundles). Run: dotnet run --project stubs/Server -- [port] [folder]
+// bundles, the shop catalogue's version file and encrypted catalogue).
+// Run: dotnet run --project stubs/Server -- [port] [folder]
 using System;
 using System.IO;
 using System.Net;
@@ -64,6 +65,21 @@ public sealed class StandInServer : IDisposable
 		byte[] bytes = File.ReadAllBytes(path);
 		context.Response.ContentLength64 = bytes.Length;
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+	}
+
+	/// <summary>What the studio's servers send: the Base64 of the AES-CBC encryption of the UTF-8
+	/// text, its IV first, under the SHA-256 of the key text (the build config's valbezo.encryption.key).</summary>
+	public static string Encrypt(string text, string key)
+	{
+		using (System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create())
+		{
+			aes.Key = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(key));
+			byte[] cipher = aes.EncryptCbc(System.Text.Encoding.UTF8.GetBytes(text), aes.IV);
+			byte[] data = new byte[16 + cipher.Length];
+			aes.IV.CopyTo(data, 0);
+			cipher.CopyTo(data, 16);
+			return Convert.ToBase64String(data);
+		}
 	}
 
 	public void Dispose()
