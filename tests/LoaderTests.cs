@@ -65,13 +65,16 @@ public class LoaderTests : EngineTest
 		File.WriteAllBytes(folder + "/cavemen.unity3d", new byte[0]);
 		try
 		{
+			// Half weight: the bundle counts for half of its 80%, the level for its 20%.
+			BuildConfig("valbezo.authoring.asset.bundle.weight.1", "0.5");
 			_scene.Load();
 			Assert.False(_scene.ConfirmPopup.gameObject.activeInHierarchy);
 			Assert.False(_scene.Cancel.gameObject.activeSelf);
 			// Told before the level has loaded: the loader waits for the level.
 			_scene.Loader.ValbezoGameInitIsDone();
-			RunUntil(() => _scene.Percent.text == "80%");
 			RunUntil(FirstSceneLoaded);
+			Assert.Equal("60%", _scene.Percent.text);
+			Assert.Equal(0.6f, _scene.Slider.sliderValue, 3);
 			EngineLoop.RunFrame();
 			Assert.True(_scene.LoaderRoot == null);
 		}
