@@ -36,6 +36,8 @@ public abstract class EngineTest : IDisposable
 		}
 		object popupQueue = typeof(NotificationsManager).GetField("_pendingPopups", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 		popupQueue.GetType().GetMethod("Clear").Invoke(popupQueue, null);
+		SetStatic(typeof(NavigationManager), "_bTransitionStarted", false);
+		SetStatic(typeof(NavigationManager), "_currentScreen", null);
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);

@@ -9,8 +9,6 @@ public class NavigationTests : EngineTest
 
 	public NavigationTests()
 	{
-		SetStatic(typeof(NavigationManager), "_bTransitionStarted", false);
-		SetStatic(typeof(NavigationManager), "_currentScreen", null);
 		_scene = new UiScene();
 		_menu = _scene.Panel("Menu", true);
 		_options = _scene.Panel("Options", false);

@@ -40,7 +40,7 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			string cached = Caching.PathOf(url, version);
-			return new WWW(url, File.Exists(cached) ? "file://" + cached : url, null, File.Exists(cached) ? null : cached);
+			return File.Exists(cached) ? new WWW(url, "file://" + cached, null, null) : new WWW(url, url, null, cached);
 		}
 
 		private async Task Fetch(string source, HttpContent form, string cacheFile)

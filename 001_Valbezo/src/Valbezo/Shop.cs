@@ -60,6 +60,7 @@ namespace Valbezo
 
 			_gameItems = new Dictionary<string, GameItem>();
 			_shopEntries = new List<ShopEntry>();
+			_money = null;
 			foreach (XMLElement node in root.Children.Where(n => n.value == "GameItem"))
 			{
 				GameItem item = new GameItem(Attribute(node, "name"), Attribute(node, "consumable") == "true");
