@@ -38,6 +38,9 @@ public abstract class EngineTest : IDisposable
 		popupQueue.GetType().GetMethod("Clear").Invoke(popupQueue, null);
 		SetStatic(typeof(NavigationManager), "_bTransitionStarted", false);
 		SetStatic(typeof(NavigationManager), "_currentScreen", null);
+		SetStatic(typeof(Valbezo.Ads), "_bAutoCache", false);
+		foreach (string callback in new[] { "_driver", "_callbackShowInterstitial", "_callbackCacheInterstitial", "_callbackToCheckCoins", "_currentOfferwallCoinsReceived" })
+			SetStatic(typeof(ValbezoAmaAdsAndroidManager), callback, null);
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);

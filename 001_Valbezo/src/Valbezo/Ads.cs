@@ -840,17 +840,17 @@ namespace Valbezo
                 {
                     foundAd = true;
                     ValbezoDebug.Log("[Ads] ShowInterstitial provider READY: " + _interstitialProviders[_currentShowInterstitialIndice].ToString() + "(" + _currentShowInterstitialIndice + ")"  );
+                    // The loop moves _currentShowInterstitialIndice on before the provider may
+                    // answer, so the lambda keeps the index of the provider that shows the ad and
+                    // auto-caches that one.
+                    int shownInterstitialIndice = _currentShowInterstitialIndice;
                     _interstitialProviders[_currentShowInterstitialIndice].ShowInterstitial( sLocation, 
                         ( bool result ) =>
                         {
-                            // This lambda reads _currentShowInterstitialIndice when it runs, and
-                            // by then the loop has already moved that index on. The auto-cache
-                            // call therefore goes to the next provider, not to the one that showed
-                            // the ad.
                             if ( result && _bAutoCache )
                             {
                                 ValbezoDebug.Log( "[Ads] ShowInterstitial - auto caching for next time" );
-                                _interstitialProviders[_currentShowInterstitialIndice].CacheInterstitial( sLocation, 
+                                _interstitialProviders[shownInterstitialIndice].CacheInterstitial( sLocation, 
                                     ( bool res ) =>
                                     {
                                         if ( completionAction != null ) completionAction( result );

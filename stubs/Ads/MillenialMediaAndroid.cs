@@ -1,0 +1,2 @@
+// Stand-in for the MillenialMediaAndroid ad network's plug-in: see StandInInterstitialProvider.
+public class MillenialMediaAndroid : StandInInterstitialProvider { }

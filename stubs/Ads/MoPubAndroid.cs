@@ -1,0 +1,2 @@
+// Stand-in for the MoPubAndroid ad network's plug-in: see StandInInterstitialProvider.
+public class MoPubAndroid : StandInInterstitialProvider { }
