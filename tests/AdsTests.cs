@@ -10,7 +10,7 @@ public class AdsTests : EngineTest
 
 	static Ads InitWith(params string[] plugins)
 	{
-		OnAndroid("isPluginEnabled", a => plugins.Contains("com.valbezo." + a[0].ToString().Substring("com.valbezo.".Length)));
+		Plugins(plugins);
 		Ads.Instance.InitAllAds();
 		return Ads.Instance;
 	}

@@ -41,6 +41,8 @@ public abstract class EngineTest : IDisposable
 		SetStatic(typeof(Valbezo.Ads), "_bAutoCache", false);
 		foreach (string callback in new[] { "_driver", "_callbackShowInterstitial", "_callbackCacheInterstitial", "_callbackToCheckCoins", "_currentOfferwallCoinsReceived" })
 			SetStatic(typeof(ValbezoAmaAdsAndroidManager), callback, null);
+		SetStatic(typeof(ValbezoGooglePlayServiceAndroidManager), "_callbackOnSignIn", null);
+		SetStatic(typeof(ValbezoGooglePlayServiceAndroidManager), "_callbackOnSubmitRanking", null);
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);
@@ -52,6 +54,12 @@ public abstract class EngineTest : IDisposable
 	{
 		Application.platform = RuntimePlatform.Android;
 		AndroidJavaObject.Answers["com.valbezo.platformbridge.PlatformBridgePlugin." + method] = answer;
+	}
+
+	/// <summary>The platform's plug-ins that are enabled, on the Android device stand-in.</summary>
+	protected static void Plugins(params string[] names)
+	{
+		OnAndroid("isPluginEnabled", a => Array.IndexOf(names, a[0]) >= 0);
 	}
 
 	/// <summary>Platform variables of the platform's Java plug-in, on the Android device stand-in.</summary>

@@ -19,7 +19,9 @@ public class LoaderScene : IDisposable
 	{
 		Directory.CreateDirectory(ServedFolder);
 		File.Copy(Path.Combine(AppContext.BaseDirectory, "www", "cavemen.unity3d"), Path.Combine(ServedFolder, "cavemen.unity3d"));
-		Server = new StandInServer(new Uri(BuildConfigVariables.Instance.GetVariable("valbezo.downloader.simple.base.url")).Port, ServedFolder);
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "www", "getmoregames.json"), Path.Combine(ServedFolder, "getmoregames.json"));
+		Server = new StandInServer(new Uri(BuildConfigVariables.Instance.GetVariable("valbezo.downloader.simple.base.url")).Port, ServedFolder,
+			BuildConfigVariables.Instance.GetVariable("valbezo.encryption.key"));
 		Application.scenes["MainMenu"] = () => new GameObject("MainMenuScene");
 	}
 

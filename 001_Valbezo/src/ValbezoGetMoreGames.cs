@@ -13,6 +13,7 @@ public class ValbezoGetMoreGames {
     private static ValbezoGetMoreGames _instance;
     private GameObject _coroutinerGameObject;
     private string _gameID;
+    private string _endpoint;
 
     private ValbezoGetMoreGames() { }
 
@@ -39,12 +40,15 @@ public class ValbezoGetMoreGames {
         }else{
             _gameID = "YetiOnFurry_iOS";
         }
+        _endpoint = BuildConfigVariables.Instance.GetVariable("valbezo.getmoregames.endpoint") ?? GMGSERVER_ENDPOINT;
     }
 
     private WWW GetWWWFromDict(IDictionary<string, string> dict, string url)
     {
-        return null;
-
+        WWWForm form = new WWWForm();
+        foreach (KeyValuePair<string, string> field in dict)
+            form.AddField(field.Key, field.Value);
+        return new WWW(url, form);
     }
 
     public void GetMoreGamesServiceCall(Action<List<BeanGetMoreGames>> callback)
@@ -54,7 +58,7 @@ public class ValbezoGetMoreGames {
 
         dict.Add("gameID", _gameID);
 
-        WWW www = GetWWWFromDict(dict, GMGSERVER_ENDPOINT + GMGSERVER_GMG_SERVICE);
+        WWW www = GetWWWFromDict(dict, _endpoint + GMGSERVER_GMG_SERVICE);
 
         _coroutinerGameObject.GetComponent<WebCoroutiner>().StartCoroutine(GetMoreGamesCallback(www, callback));
         
@@ -82,9 +86,9 @@ public class ValbezoGetMoreGames {
                 if (games != null) {
                     foreach (object game in games) {
                         Dictionary<string, object> gameAsDict = game as Dictionary<string, object>;
-                        if (gameAsDict != null && gameAsDict.ContainsKey("gameID") && gameAsDict.ContainsKey("pictureURL") && gameAsDict.ContainsKey("pictureURL")) {
+                        if (gameAsDict != null && gameAsDict.ContainsKey("gameID") && gameAsDict.ContainsKey("pictureURL") && gameAsDict.ContainsKey("link")) {
 
-                            listToReturn.Add(new BeanGetMoreGames(gameAsDict["gameID"].ToString(), gameAsDict["pictureURL"].ToString(), gameAsDict["pictureURL"].ToString()));
+                            listToReturn.Add(new BeanGetMoreGames(gameAsDict["gameID"].ToString(), gameAsDict["pictureURL"].ToString(), gameAsDict["link"].ToString()));
                         }
                     }
                 }
@@ -102,7 +106,7 @@ public class ValbezoGetMoreGames {
         dict.Add("playerID", SystemInfo.deviceUniqueIdentifier);
         dict.Add("gameID", _gameID);
 
-        WWW www = GetWWWFromDict(dict, GMGSERVER_ENDPOINT + GMGSERVER_UPDATE_PLAYER_GAMES_SERVICE);
+        WWW www = GetWWWFromDict(dict, _endpoint + GMGSERVER_UPDATE_PLAYER_GAMES_SERVICE);
 
         _coroutinerGameObject.GetComponent<WebCoroutiner>().StartCoroutine(UpdatePlayerGamesCallback(www, callback));
 
@@ -139,7 +143,7 @@ public class ValbezoGetMoreGames {
 
         dict.Add("playerID", SystemInfo.deviceUniqueIdentifier);
 
-        WWW www = GetWWWFromDict(dict, GMGSERVER_ENDPOINT + GMGSERVER_GET_PLAYED_GAMES_SERVICE);
+        WWW www = GetWWWFromDict(dict, _endpoint + GMGSERVER_GET_PLAYED_GAMES_SERVICE);
 
         _coroutinerGameObject.GetComponent<WebCoroutiner>().StartCoroutine(GetPlayedGamesCallback(www, callback));
 

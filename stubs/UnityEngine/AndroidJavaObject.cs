@@ -14,12 +14,14 @@ namespace UnityEngine
 
 		internal readonly string _className;
 		private readonly IntPtr _handle;
+		private readonly string _description;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			_className = className;
 			_handle = AndroidJNI.Register(this);
-			Debug.Log("[Android] new " + className + "(" + Describe(args) + ")");
+			_description = className + "(" + Describe(args) + ")";
+			Debug.Log("[Android] new " + _description);
 		}
 
 		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
@@ -31,7 +33,7 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		public override string ToString() { return _className; }
+		public override string ToString() { return _description; }
 
 		internal object Invoke(string methodName, object[] args)
 		{

@@ -60,6 +60,7 @@ namespace UnityEngine
 			Time.deltaTime = 0;
 			Gizmos.Reset();
 			Application.quitCalled = false;
+			AGSClient.Reset();
 		}
 
 		/// <summary>Stand-in only: the application is paused or resumed; every behaviour gets OnApplicationPause.</summary>

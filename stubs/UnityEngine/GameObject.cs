@@ -55,6 +55,29 @@ namespace UnityEngine
 			return _components.OfType<T>().FirstOrDefault();
 		}
 
+		/// <summary>The first T on this object or its active descendants, depth first.</summary>
+		public T GetComponentInChildren<T>()
+		{
+			return GetComponentsInChildren<T>().FirstOrDefault();
+		}
+
+		/// <summary>Each T on this object and its active descendants, depth first.</summary>
+		public T[] GetComponentsInChildren<T>()
+		{
+			List<T> found = new List<T>();
+			CollectInChildren(found);
+			return found.ToArray();
+		}
+
+		private void CollectInChildren<T>(List<T> found)
+		{
+			if (!activeInHierarchy)
+				return;
+			found.AddRange(_components.OfType<T>());
+			foreach (Transform child in transform._children)
+				child.gameObject.CollectInChildren(found);
+		}
+
 		public void SetActive(bool value)
 		{
 			if (_activeSelf == value)

@@ -20,6 +20,9 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, url, null, null) { }
 
+		/// <summary>Posts the form to the url.</summary>
+		public WWW(string url, WWWForm form) : this(url, url, new FormUrlEncodedContent(form._fields), null) { }
+
 		private WWW(string url, string source, HttpContent form, string cacheFile)
 		{
 			this.url = url;
@@ -102,6 +105,17 @@ namespace UnityEngine
 					_bytes = memory.ToArray();
 				}
 			}
+		}
+	}
+
+	// Stand-in for Unity's WWWForm: fields posted url-encoded.
+	public sealed class WWWForm
+	{
+		internal readonly System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> _fields = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
+
+		public void AddField(string fieldName, string value)
+		{
+			_fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(fieldName, value));
 		}
 	}
 

@@ -1,0 +1,12 @@
+namespace Valbezo
+{
+	public enum EUserGameCenterResult
+	{
+		None,
+		Success,
+		ErrorUnknown,
+		ErrorAborted,
+		ErrorSignInFailed,
+		ErrorBlacklisted
+	}
+}

@@ -1,0 +1,7 @@
+namespace Valbezo
+{
+	public interface IUserAchievementWriter
+	{
+		EUserGameCenterResult UnlockAchievement(int achievementId);
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Valbezo
+{
+	public interface IUserSignIn
+	{
+		void SignIn(Action<EUserGameCenterResult> completionCallback);
+		void SignOut();
+		string GetPlayerName();
+	}
+}
