@@ -43,6 +43,9 @@ public abstract class EngineTest : IDisposable
 			SetStatic(typeof(ValbezoAmaAdsAndroidManager), callback, null);
 		SetStatic(typeof(ValbezoGooglePlayServiceAndroidManager), "_callbackOnSignIn", null);
 		SetStatic(typeof(ValbezoGooglePlayServiceAndroidManager), "_callbackOnSubmitRanking", null);
+		SetStatic(typeof(ValbezoGame), "<IsInitialized>k__BackingField", false);
+		SetStatic(typeof(ValbezoGame), "onInitializationDone", null);
+		Valbezo.Cool.InterstitialManager.ActivateInterstitials = false;
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);

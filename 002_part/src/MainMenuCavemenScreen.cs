@@ -135,7 +135,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		}
 	}
 	
-	private void Destroy()
+	private void OnDestroy()
 	{
 		CavemenSingleton.MainMenuCavemenScreen = null;
 	}
@@ -166,7 +166,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		
 		if(tutorialEnded == true )
 		{
-			NavigationManager.LaunchSwitchStatic(GetComponent<UIPanel>(), _gameModeMenu, ETransitionType.RIGHT_TO_LEFT);
+			NavigationManager.LaunchSwitchStatic(GetComponent<UIPanel>(), _gameModeMenu, ETransitionType.FromRight);
 		}
 		else
 		{
@@ -262,7 +262,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	
 	private void HandleGameCenterButtons()
 	{
-		if (!UserGameCenter.Instance.HasFeature(EUserGameCenterSytemUI.ACHIEVEMENTS_UI)|| !UserGameCenter.Instance.HasFeature(EUserGameCenterSytemUI.LEADERBOARDS_UI))
+		if (!UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.Achievements)|| !UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.Leaderboards))
 		{
 			if(_panelGameCenterGoogle!=null)
 				_panelGameCenterGoogle.gameObject.SetActive(false);
@@ -358,12 +358,12 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	
 	private void OnOptions()
 	{
-		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_optionsMenu , ETransitionType.TOP_TO_UNDER );
+		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_optionsMenu , ETransitionType.FromTop );
 	}
 	
 	private void OnFacebook()
 	{
-		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_facebookMenu , ETransitionType.TOP_TO_UNDER );
+		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_facebookMenu , ETransitionType.FromTop );
 	}
 	
 	private void OnGameCenter()
@@ -383,7 +383,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	{
 		Debug.Log("[MainMenuCavemenScreen] call OnGoogleLoginClick");
 		UserGameCenter.Instance.SignIn((EUserGameCenterResult result)=>{
-			if(result == EUserGameCenterResult.OK)
+			if(result == EUserGameCenterResult.Success)
 			{
 				HandleGameCenterButtons();
 			}
@@ -394,7 +394,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	{
 		Debug.Log("[MainMenuCavemenScreen] call OnScoreloopSignIn");
 		UserGameCenter.Instance.SignIn((EUserGameCenterResult result)=>{
-			if(result == EUserGameCenterResult.OK)
+			if(result == EUserGameCenterResult.Success)
 			{
 				Debug.Log("[MainMenuCavemenScreen] SignIn successed ");
 			}
@@ -408,7 +408,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	
 	private void OnGoToAchievements()
 	{
-		if (UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.ACHIEVEMENTS_UI))
+		if (UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.Achievements))
 		{
 			UserGameCenter.Instance.ShowAchievementsUI();
 		}
@@ -416,7 +416,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	
 	private void OnGoToLeaderboards()
 	{
-		if (UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.LEADERBOARDS_UI))
+		if (UserGameCenter.Instance.HasExternalSystemUI(EUserGameCenterSytemUI.Leaderboards))
 		{
 			UserGameCenter.Instance.ShowAllLeaderboardsUI();
 		}
@@ -436,7 +436,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	
 	private void OnOffers()
 	{
-		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_offersMenu , ETransitionType.TOP_TO_UNDER );
+		NavigationManager.LaunchSwitchStatic( GetComponent<UIPanel>() ,_offersMenu , ETransitionType.FromTop );
 	}
 	
 	#endregion private methodes
