@@ -54,10 +54,10 @@ public static class CavemenScenes
 	}
 
 	/// <summary>The camera and the UI root with its navigation and exit confirmation.</summary>
-	static GameObject UiRoot()
+	static GameObject UiRoot(GameObject parent)
 	{
 		new GameObject("Camera").AddComponent<Camera>();
-		GameObject root = new GameObject("UI Root");
+		GameObject root = Child(parent, "UI Root");
 		root.AddComponent<UIRoot>();
 		NavigationManager navigation = root.AddComponent<NavigationManager>();
 		navigation.refAnchorForPopup = root;
@@ -65,11 +65,100 @@ public static class CavemenScenes
 		return root;
 	}
 
+	/// <summary>The loader scene: its UI (kept over the level load), progress, popups and Loader.</summary>
+	public static Loader BuildLoaderScene()
+	{
+		GameObject loaderRoot = Child(null, "LoaderNGUI", false);
+		GameObject root = UiRoot(loaderRoot);
+		Loader loader = loaderRoot.AddComponent<Loader>();
+		Set(loader, "_loadingFilledSprite", Child(loaderRoot, "Slider").AddComponent<UISlider>());
+		Set(loader, "_loadingAnimatedSprite", Child(loaderRoot, "Animated"));
+		Set(loader, "_loadingLabelPercent", Label(loaderRoot, "Percent", true));
+		Set(loader, "_loadingLabelDesc", Label(loaderRoot, "Description", true));
+		UIPanel retry = Panel(loaderRoot, "RetryOrAbortPopup", true);
+		Set(loader, "_retryOrAbortPopup", retry);
+		Set(loader, "_retryOrAbortPopupLabel", Label(retry.gameObject, "Message", true));
+		Set(loader, "_confirmDownloadPopup", Panel(loaderRoot, "ConfirmDownloadPopup", true));
+		Set(loader, "_cancelButton", Button<UIButton>(loaderRoot, "Cancel"));
+		Set(loader, "loaderNGUI", loaderRoot);
+		Set(loader, "_UIRoot", root);
+		loaderRoot.SetActive(true);
+		return loader;
+	}
+
+	/// <summary>The my cards screen, reached from the profile and leaving to the main menu.</summary>
+	static void MyCardsScreen(GameObject root, GameObject prefabs, UIPanel profil, UIPanel mainMenu)
+	{
+		UIPanel myCards = Panel(root, "MyCardsMenu");
+		MyCardsScreen screen = myCards.gameObject.AddComponent<MyCardsScreen>();
+		GameObject scroll = Child(myCards.gameObject, "Scroll");
+		scroll.AddComponent<UIPanel>();
+		scroll.AddComponent<UIDraggablePanel>();
+		Set(screen, "_gridPannel", Child(scroll, "Grid").AddComponent<UIGrid>());
+		Set(screen, "_powerCardPrefab", CardView<HUDPowerCardView>(prefabs, "PowerCard").gameObject);
+		Set(screen, "_passiveCardPrefab", CardView<HUDPassiveCardView>(prefabs, "PassiveCard").gameObject);
+		Navigation(profil.gameObject, "MyCardsButton", profil, myCards, ETransitionType.FromRight);
+		Navigation(myCards.gameObject, "MyCardsBack", myCards, mainMenu, ETransitionType.FromLeft);
+	}
+
+	static T CardView<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = Child(parent, name);
+		T view = go.AddComponent<T>();
+		Set(view, "_strengthLabel", Label(go, "Strength"));
+		Set(view, "_kindLabel", Label(go, "Kind"));
+		return view;
+	}
+
+	static void Navigation(GameObject parent, string name, UIPanel from, UIPanel to, ETransitionType transition)
+	{
+		UINavigation button = Button<UINavigation>(parent, name);
+		button._panelFrom = from;
+		button._panelTo = to;
+		button._transitionType = transition;
+	}
+
+	/// <summary>The offers screen in its panel: the promo items' table in a sliding panel, its
+	/// money label and the coins popup.</summary>
+	static void OffersScreen(GameObject root, GameObject prefabs, UIPanel offers, UIPanel mainMenu)
+	{
+		OffersCavemenScreen screen = offers.gameObject.AddComponent<OffersCavemenScreen>();
+		Set(screen, "_mainMenu", mainMenu);
+		GameObject scroll = Child(offers.gameObject, "Scroll");
+		scroll.AddComponent<UIPanel>();
+		Set(screen, "_dragPannel", scroll.AddComponent<UIDraggablePanel>());
+		Set(screen, "_tablePannel", Child(scroll, "Table").AddComponent<UITable>());
+		Set(screen, "_labelMoney", Label(offers.gameObject, "Money"));
+		Button<BackNavigationButton>(offers.gameObject, "OffersBack")._target = offers.gameObject;
+
+		GameObject promo = Child(prefabs, "PromoItem");
+		PromoItem item = promo.AddComponent<PromoItem>();
+		item._title = Label(promo, "Title", true).GetComponent<UILabelValbezo>();
+		item._subtitle = Label(promo, "SubTitle", true).GetComponent<UILabelValbezo>();
+		item._description = Label(promo, "Description", true).GetComponent<UILabelValbezo>();
+		item._spritePrefab = Child(prefabs, "Sprite");
+		item._spritePrefab.AddComponent<UISprite>();
+		promo.AddComponent<UIDragPanelContents>();
+		promo.AddComponent<Collider>();
+		GameObject clipped = Child(promo, "Clipped");
+		clipped.AddComponent<UIPanel>();
+		clipped.AddComponent<UIPanelWithinSlidingPanelClippingController>();
+		Set(screen, "_promoItemPrefab", item);
+		GameObject restore = Child(prefabs, "RestoreItem");
+		restore.AddComponent<RestoreItem>();
+		restore.AddComponent<UIDragPanelContents>();
+		Set(screen, "_restoreItemPrefab", restore);
+
+		CoinsPopup coins = Child(root, "CoinsPopup", false).AddComponent<CoinsPopup>();
+		coins._moneyLabel = Label(coins.gameObject, "Money");
+		Child(null, "CoinsPopupManager").AddComponent<CoinsPopupManager>()._coinsPopup = coins;
+	}
+
 	/// <summary>The main menu scene: the SDK's start, the menu flow, the main menu and the screens
 	/// it switches to.</summary>
 	public static MainMenuCavemenScreen BuildMenuScene()
 	{
-		GameObject root = UiRoot();
+		GameObject root = UiRoot(null);
 		new GameObject("ValbezoGame").AddComponent<ValbezoGame>();
 
 		GetMoreGames getMoreGames = Child(null, "GetMoreGames").AddComponent<GetMoreGames>();
@@ -80,7 +169,7 @@ public static class CavemenScenes
 		MainMenuCavemenScreen menu = menuObject.AddComponent<MainMenuCavemenScreen>();
 		menuObject.AddComponent<UIPanel>();
 		foreach (string panel in new[] { "_gameModeMenu", "_optionsMenu", "_facebookMenu", "_profilMenu", "_shopMenu", "_offersMenu", "_loadingPanel" })
-			Set(menu, panel, Panel(root, panel.Substring(1)));
+			Set(menu, panel, Panel(root, char.ToUpper(panel[1]) + panel.Substring(2)));
 		DailyGiftPopup dailyGift = Child(root, "DailyGiftPopup", false).AddComponent<DailyGiftPopup>();
 		dailyGift._giftLabel = Label(dailyGift.gameObject, "Gift");
 		Set(menu, "_dailyGift", dailyGift);
@@ -104,6 +193,11 @@ public static class CavemenScenes
 		SimpleFx sound = Child(menuObject, "StartGameSound").AddComponent<SimpleFx>();
 		sound._clip = new AudioClip { name = "StartGame" };
 		Set(menu, "_soundStartGame", sound);
+
+		// Prefabs are assets, not objects of the scene: their holder is inactive.
+		GameObject prefabs = Child(null, "Prefabs", false);
+		MyCardsScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_profilMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), menuObject.GetComponent<UIPanel>());
+		OffersScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_offersMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), menuObject.GetComponent<UIPanel>());
 
 		new GameObject("MenuFlow").AddComponent<CavemenMenuFlow>();
 		menuObject.SetActive(true);

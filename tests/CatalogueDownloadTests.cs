@@ -50,8 +50,8 @@ public class CatalogueDownloadTests : EngineTest
 		NewDay();
 		Shop again = Shop.Instance;
 		Assert.NotNull(again.GetShopEntry("Summer"));
-		EngineLoop.RunFor(0.3f);
-		Assert.DoesNotContain("404", Log);
+		RunUntil(() => !EngineLoop.Busy);
+		Assert.DoesNotContain("[VersionedFileManager] Error = 404", Log);
 
 		// A negative version drops the downloaded copy.
 		File.WriteAllText(Path.Combine(_server.ServedFolder, "ShopCatalogueversion"), "-1");
@@ -67,9 +67,9 @@ public class CatalogueDownloadTests : EngineTest
 	{
 		Serve("2", "<NotAShop/>");
 		Shop shop = Shop.Instance;
-		EngineLoop.RunFor(0.3f);
+		RunUntil(() => !EngineLoop.Busy);
 		RunUntil(() => File.Exists(Path.Combine(DataPath, "ShopCatalogueversion")));
-		EngineLoop.RunFor(0.3f);
+		RunUntil(() => !EngineLoop.Busy);
 		Assert.False(File.Exists(Path.Combine(DataPath, "ShopCataloguedownloaded.xml")));
 		Assert.NotNull(shop.GetShopEntry("CoinPackSmall"));
 
@@ -80,7 +80,7 @@ public class CatalogueDownloadTests : EngineTest
 		Restart();
 		ClearLog();
 		Shop later = Shop.Instance;
-		EngineLoop.RunFor(0.3f);
+		RunUntil(() => !EngineLoop.Busy);
 		Assert.DoesNotContain("Downloading distant version", Log);
 		Assert.Null(later.GetShopEntry("Summer"));
 	}
@@ -103,7 +103,7 @@ public class CatalogueDownloadTests : EngineTest
 		_server.Server.Dispose();
 		NewDay();
 		Shop offline = Shop.Instance;
-		EngineLoop.RunFor(0.3f);
+		RunUntil(() => !EngineLoop.Busy);
 		Assert.NotNull(offline.GetShopEntry("CoinPackSmall"));
 	}
 }

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// The loader scene as Unity loads it (the Loader's serialized fields set before its Awake), the
-// first game scene registered under its name, and the stand-in server on its loopback port.
+// The loader scene as the example's host builds it, with its parts at hand; the first game scene
+// registered under its name; and the stand-in server on its loopback port.
 public class LoaderScene : IDisposable
 {
 	public readonly string ServedFolder = Path.Combine(Path.GetTempPath(), "valbezo-served", Guid.NewGuid().ToString("N"));
@@ -27,53 +27,20 @@ public class LoaderScene : IDisposable
 
 	public void Load()
 	{
-		new GameObject("Camera").AddComponent<Camera>();
-		LoaderRoot = new GameObject("LoaderNGUI");
-		LoaderRoot.SetActive(false);
-		GameObject root = Child("UI Root");
-		root.AddComponent<UIRoot>();
-		root.AddComponent<NavigationManager>();
-		Slider = Child("Slider").AddComponent<UISlider>();
-		Percent = LocLabel("Percent");
-		Description = LocLabel("Description");
-		RetryPopup = Child("RetryPopup").AddComponent<UIPanel>();
-		RetryLabel = LocLabel("RetryLabel");
-		RetryLabel.transform.parent = RetryPopup.transform;
-		ConfirmPopup = Child("ConfirmPopup").AddComponent<UIPanel>();
-		Cancel = Child("Cancel").AddComponent<UIButton>();
-
-		Loader = LoaderRoot.AddComponent<Loader>();
-		Set("_loadingFilledSprite", Slider);
-		Set("_loadingAnimatedSprite", Child("Animated"));
-		Set("_loadingLabelPercent", Percent);
-		Set("_retryOrAbortPopup", RetryPopup);
-		Set("_retryOrAbortPopupLabel", RetryLabel);
-		Set("_loadingLabelDesc", Description);
-		Set("_confirmDownloadPopup", ConfirmPopup);
-		Set("_cancelButton", Cancel);
-		Set("loaderNGUI", LoaderRoot);
-		Set("_UIRoot", root);
-		LoaderRoot.SetActive(true);
+		Loader = CavemenScenes.BuildLoaderScene();
+		LoaderRoot = Loader.gameObject;
+		Slider = Get<UISlider>("_loadingFilledSprite");
+		Percent = Get<UILabel>("_loadingLabelPercent");
+		Description = Get<UILabel>("_loadingLabelDesc");
+		RetryPopup = Get<UIPanel>("_retryOrAbortPopup");
+		RetryLabel = Get<UILabel>("_retryOrAbortPopupLabel");
+		ConfirmPopup = Get<UIPanel>("_confirmDownloadPopup");
+		Cancel = Get<UIButton>("_cancelButton");
 	}
 
-	void Set(string field, object value)
+	T Get<T>(string field)
 	{
-		typeof(Loader).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Loader, value);
-	}
-
-	GameObject Child(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = LoaderRoot.transform;
-		return go;
-	}
-
-	UILabel LocLabel(string name)
-	{
-		GameObject go = Child(name);
-		UILabel label = go.AddComponent<UILabel>();
-		go.AddComponent<UILabelValbezo>();
-		return label;
+		return (T)typeof(Loader).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Loader);
 	}
 
 	public void Dispose()

@@ -5,4 +5,5 @@ public static class CavemenSingleton
 {
 	public static MainMenuCavemenScreen MainMenuCavemenScreen;
 	public static CavemenMenuFlow MenuFlow;
+	public static PlayerCardManager PlayerCardManager = new PlayerCardManager();
 }

@@ -26,7 +26,7 @@ public class OffersCavemenScreen : MonoBehaviour
 
     public void OnBack()
     {
-        NavigationManager.LaunchSwitchStatic(GetComponent<UIPanel>(), _mainMenu, ETransitionType.BOTTOM_TO_UP);
+        NavigationManager.LaunchSwitchStatic(GetComponent<UIPanel>(), _mainMenu, ETransitionType.FromBottom);
     }
 
     private bool ShouldBeRemoved(Valbezo.ShopEntry shopEntry)

@@ -36,7 +36,9 @@ public sealed class StandInServer : IDisposable
 		using (new StandInServer(port, folder, key))
 		{
 			Console.WriteLine("Stand-in server on http://127.0.0.1:" + port + "/ serving " + folder + "; Enter stops it.");
-			Console.ReadLine();
+			// Without a terminal (started in the background) it serves until it is stopped.
+			if (Console.ReadLine() == null)
+				System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 		}
 	}
 

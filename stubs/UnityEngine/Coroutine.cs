@@ -26,6 +26,9 @@ namespace UnityEngine
 
 		internal override bool Ready { get { return _done; } }
 
+		/// <summary>Whether it waits for a download or a load, until it has gone on past it.</summary>
+		internal bool Waiting { get { return !_done && _waitingOn != null; } }
+
 		internal void Step()
 		{
 			if (_owner == null || !_owner.gameObject.activeInHierarchy)

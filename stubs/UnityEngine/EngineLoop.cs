@@ -26,15 +26,22 @@ namespace UnityEngine
 				if (!b._started && IsRunning(b))
 				{
 					b._started = true;
-					Messages.Call(b, "Start");
+					Logged(() => Messages.Call(b, "Start"));
 				}
 			foreach (MonoBehaviour b in behaviours)
 				if (b._started && IsRunning(b))
-					Messages.Call(b, "Update");
+					Logged(() => Messages.Call(b, "Update"));
 			foreach (Coroutine c in Coroutines.ToList())
-				c.Step();
+				Logged(() => { try { c.Step(); } catch { c._done = true; throw; } return true; });
 			Coroutines.RemoveAll(c => c._done);
 			FlushDestroys();
+		}
+
+		/// <summary>Stand-in only: whether a coroutine waits for a download or a scene is loading,
+		/// so a host runs more frames.</summary>
+		public static bool Busy
+		{
+			get { return SceneLoads.Count > 0 || Coroutines.Any(c => c.Waiting); }
 		}
 
 		/// <summary>Stand-in only: runs frames until seconds have passed.</summary>
@@ -92,6 +99,19 @@ namespace UnityEngine
 				Application.loadedLevelName = load.Key;
 				operation.progress = 1f;
 				operation.isDone = true;
+			}
+		}
+
+		/// <summary>As in Unity, an exception in one script is logged and the frame goes on.</summary>
+		private static void Logged(System.Func<bool> call)
+		{
+			try
+			{
+				call();
+			}
+			catch (System.Exception e)
+			{
+				Debug.LogError(e);
 			}
 		}
 
