@@ -92,7 +92,7 @@ public class LoaderTests : EngineTest
 		_scene.Loader.SendMessage("OnPopupYes");
 		RunUntil(() => _scene.RetryPopup.gameObject.activeInHierarchy);
 		Assert.Equal("The download failed. Check your connection and retry.", _scene.RetryLabel.text);
-		Assert.Contains("Downloader error: 404", Log);
+		RunUntil(() => Log.Contains("Downloader error: 404"));
 
 		File.Copy(Path.Combine(System.AppContext.BaseDirectory, "www", "cavemen.unity3d"), Path.Combine(_scene.ServedFolder, "cavemen.unity3d"));
 		_scene.Loader.SendMessage("OnRetryClick");
