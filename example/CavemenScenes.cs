@@ -44,12 +44,12 @@ public static class CavemenScenes
 	}
 
 	/// <summary>A popup with a title and a description, inactive until asked for.</summary>
-	static T TextPopup<T>(GameObject parent, string name) where T : AbstractValbezoPopup
+	static T TextPopup<T>(GameObject parent, string name) where T : ConfirmPopup
 	{
 		GameObject go = Child(parent, name, false);
 		T popup = go.AddComponent<T>();
-		Set(popup, "_title", Label(go, "Title", true).GetComponent<UILabelValbezo>());
-		Set(popup, "_description", Label(go, "Description", true).GetComponent<UILabelValbezo>());
+		popup._title = Label(go, "Title", true).GetComponent<UILabelValbezo>();
+		popup._description = Label(go, "Description", true).GetComponent<UILabelValbezo>();
 		return popup;
 	}
 
