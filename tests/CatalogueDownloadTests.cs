@@ -68,13 +68,12 @@ public class CatalogueDownloadTests : EngineTest
 		Serve("2", "<NotAShop/>");
 		Shop shop = Shop.Instance;
 		RunUntil(() => !EngineLoop.Busy);
-		RunUntil(() => File.Exists(Path.Combine(DataPath, "ShopCatalogueversion")));
-		RunUntil(() => !EngineLoop.Busy);
 		Assert.False(File.Exists(Path.Combine(DataPath, "ShopCataloguedownloaded.xml")));
+		Assert.False(File.Exists(Path.Combine(DataPath, "ShopCatalogueversion")));
 		Assert.NotNull(shop.GetShopEntry("CoinPackSmall"));
 
 		// Later the same day: the server is not asked again.
-		Serve("3", NewCatalogue);
+		Serve("2", NewCatalogue);
 		Valbezo.Game.UserSettings.Instance.Synchronize();
 		EngineLoop.Reset();
 		Restart();
@@ -83,6 +82,13 @@ public class CatalogueDownloadTests : EngineTest
 		RunUntil(() => !EngineLoop.Busy);
 		Assert.DoesNotContain("Downloading distant version", Log);
 		Assert.Null(later.GetShopEntry("Summer"));
+
+		// The next day, the right file at the refused version is fetched.
+		EngineLoop.Reset();
+		Restart();
+		NewDay();
+		Shop nextDay = Shop.Instance;
+		RunUntil(() => nextDay.GetShopEntry("Summer") != null);
 	}
 
 	[Fact]

@@ -91,9 +91,13 @@ public class GameCenterTests : EngineTest
 		Assert.Equal(R.Success, driver.SubmitRanking(0, 42, ERankingAggregation.Best, _results.Add));
 		Assert.Contains("SubmitScore best_score 42", Log);
 		AGSLeaderboardsClient.RaiseSubmitScoreSucceeded("best_score");
+		List<R> second = new List<R>();
+		driver.SubmitRanking(0, 43, ERankingAggregation.Best, second.Add);
 		AGSLeaderboardsClient.RaiseSubmitScoreFailed("best_score", "offline");
+		AGSLeaderboardsClient.RaiseSubmitScoreSucceeded("best_score");
 		Assert.Equal(R.ErrorUnknown, driver.SubmitRanking(3, 1, ERankingAggregation.Best, _results.Add));
-		Assert.Equal(new[] { R.Success, R.ErrorUnknown, R.ErrorUnknown }, _results);
+		Assert.Equal(new[] { R.Success, R.ErrorUnknown }, _results);
+		Assert.Equal(new[] { R.ErrorUnknown }, second);
 
 		Assert.True(center.HasExternalSystemUI(EUserGameCenterSytemUI.Leaderboards));
 		Assert.False(center.HasExternalSystemUI(EUserGameCenterSytemUI.GLOBAL_UI));

@@ -91,6 +91,14 @@ public class GameItemTests : EngineTest
 		Assert.Equal(1, sword.OwnedCount);
 		Assert.True(list.IsOwned);
 		Assert.Equal(1, changed);
+		int other = 0;
+		System.Action second = () => other++;
+		list.SomethingHasChanged += second;
+		coins.SetOwnedCount(6);
+		Assert.Equal((2, 1), (changed, other));
+		list.SomethingHasChanged -= second;
+		coins.SetOwnedCount(7);
+		Assert.Equal((3, 1), (changed, other));
 
 		Assert.Same(sword, list.GetGameItem("Sword"));
 		Assert.True(list.RemoveItem("Sword"));

@@ -22,6 +22,9 @@ public class LoaderTests : EngineTest
 	[Fact]
 	public void DistantBundleIsConfirmedDownloadedThenTheFirstSceneLoads()
 	{
+		File.Copy(Path.Combine(_scene.ServedFolder, "cavemen.unity3d"), Path.Combine(_scene.ServedFolder, "second.unity3d"));
+		BuildConfig("valbezo.authoring.asset.bundle.name.2", "second.unity3d");
+		BuildConfig("valbezo.authoring.asset.bundle.location.2", "server");
 		_scene.Load();
 		Assert.True(_scene.ConfirmPopup.gameObject.activeInHierarchy);
 		Assert.True(_scene.Cancel.gameObject.activeSelf);
@@ -34,6 +37,7 @@ public class LoaderTests : EngineTest
 		Assert.False(_scene.ConfirmPopup.gameObject.activeInHierarchy);
 		RunUntil(FirstSceneLoaded);
 		Assert.Equal("50 MB / 50 MB", _scene.Percent.text);
+		Assert.Equal(1f, _scene.Slider.sliderValue);
 		Assert.Equal("Loading...", _scene.Description.text);
 		Assert.NotNull(GameObject.Find("MainMenuScene"));
 		Assert.Null(GameObject.Find("Camera"));

@@ -64,8 +64,9 @@ public class PoolTests : EngineTest
 	[Fact]
 	public void PoolWarnsOnForeignDoubleAndNullDispose()
 	{
+		List<GameObject> off = new List<GameObject>();
 		Pool pool = NewPool(2);
-		pool.Start(_owner);
+		pool.Start(_owner, null, null, off.Add);
 		GameObject a = pool.GetInstance();
 		pool.DisposeInstance(a);
 		pool.DisposeInstance(a);
@@ -75,6 +76,7 @@ public class PoolTests : EngineTest
 		pool.DisposeInstance(null);
 		Assert.Contains("null instance", Log);
 		Assert.Equal(2, pool.AvailableObjectCount);
+		Assert.Equal(new[] { a }, off);
 	}
 
 	[Fact]
@@ -136,6 +138,8 @@ public class PoolTests : EngineTest
 		Assert.Equal(1, pool.AvailableObjectCount);
 
 		a.SetActive(false);
+		Assert.Equal(2, pool.AvailableObjectCount);
+		pool.DisposeInstance(pool.GetInstance());
 		Assert.Equal(2, pool.AvailableObjectCount);
 		Assert.DoesNotContain("Warning", Log);
 	}

@@ -282,6 +282,7 @@ using Valbezo;
                         }
                     }
                 }
+                progress /= _bundles.Count;
 
                 int iPercent = Mathf.RoundToInt(progress * 100);
                 _loadingFilledSprite.sliderValue = progress;

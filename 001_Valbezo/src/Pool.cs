@@ -162,14 +162,12 @@ public class Pool
     {
         try
         {
-            // Deactivation runs before the lookup, so it is also called on instances not in use
-            // here.
-            if (_deactivationFunction != null) _deactivationFunction(instance);
-
             int idx = _inUseInstances[instance];
             _inUseInstances.Remove(instance);
             // Keeps the original slot index so the instance returns to the same place.
             _availableInstances.Add(instance, idx);
+
+            if (_deactivationFunction != null) _deactivationFunction(instance);
         }
         catch (KeyNotFoundException)
         {

@@ -136,21 +136,17 @@ public class VersionedFileManager
 				{
 					if(localVersion != distantVersion)
 					{
-						// The new version is written before the file download starts. If the file
-						// download then fails, the versions match and the same file is not fetched
-						// again.
-						WriteInFile(downloadedVersion.text, _localFolder+_versionFileName);
-						
 						// A negative server version turns off the downloaded copy without fetching
 						// a file.
 						if(distantVersion < 0)
 						{
+							WriteInFile(downloadedVersion.text, _localFolder+_versionFileName);
 							_isVersionNegative = true;
 							_callbackDownloaded();
 						}
 						else
 						{
-							DistantDownloader downloader = new DistantDownloader(DownloadFileCallback);
+							DistantDownloader downloader = new DistantDownloader(file => DownloadFileCallback(file, downloadedVersion.text));
 							downloader.Download(_serverUrl+_saveFileName);
 						}
 						
@@ -172,7 +168,7 @@ public class VersionedFileManager
 		}
 	}
 
-	void DownloadFileCallback(WWW downloadedFile)
+	void DownloadFileCallback(WWW downloadedFile, string version)
 	{
 		if(downloadedFile.error != null)
 		{
@@ -182,13 +178,14 @@ public class VersionedFileManager
 		{
 			if(downloadedFile.text != null)
 			{
-				// The file is only saved when the caller's check accepts the decrypted text. A
-				// rejected file leaves the earlier copy in place.
+				// The file and its version are only saved when the caller's check accepts the
+				// decrypted text. A rejected file leaves the earlier copy and version in place.
 				if(CheckDownloadedSave(downloadedFile.text))
 				{
 					ValbezoDebug.Log("[VersionedFileManager] New Downloaded File OK");
 
 					WriteInFile(downloadedFile.text, _localFolder+_saveFileName);
+					WriteInFile(version, _localFolder+_versionFileName);
 					
 					_callbackDownloaded();
 				}

@@ -9,28 +9,32 @@ namespace Valbezo
 	public class GameItemList : IEnumerable<GameItem>
 	{
 		/// <summary>
-		/// Handlers are hooked only to items present when a subscriber is added. Items added later
-		/// do not raise this event.
+		/// Handlers are hooked to the items present when the first subscriber is added. Items added
+		/// later do not raise this event.
 		/// </summary>
 		public event Action SomethingHasChanged
 		{
 			add
 			{
-				foreach (KeyValuePair<GameItem, GameItemInfoWithinShopEntry> pair in _gameItems)
+				if (_somethingHasChanged == null)
 				{
-					// Each added subscriber hooks the item handler again, so one count change
-					// raises the event once per subscription.
-					pair.Key.OwnedCountHasChanged += OnOwnedCountHasChanged;
+					foreach (KeyValuePair<GameItem, GameItemInfoWithinShopEntry> pair in _gameItems)
+					{
+						pair.Key.OwnedCountHasChanged += OnOwnedCountHasChanged;
+					}
 				}
 				_somethingHasChanged += value;
 			}
 			remove
 			{
-				foreach (KeyValuePair<GameItem, GameItemInfoWithinShopEntry> pair in _gameItems)
-				{
-					pair.Key.OwnedCountHasChanged -= OnOwnedCountHasChanged;
-				}
 				_somethingHasChanged -= value;
+				if (_somethingHasChanged == null)
+				{
+					foreach (KeyValuePair<GameItem, GameItemInfoWithinShopEntry> pair in _gameItems)
+					{
+						pair.Key.OwnedCountHasChanged -= OnOwnedCountHasChanged;
+					}
+				}
 			}
 		}
 		

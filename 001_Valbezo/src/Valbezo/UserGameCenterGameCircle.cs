@@ -82,19 +82,27 @@ namespace Valbezo
 
 				AGSLeaderboardsClient.SubmitScore(_config.LeaderboardsGameCircleCorrespondance[leaderboardId], score);
 
-				AGSLeaderboardsClient.SubmitScoreFailedEvent += (id, error) => {
+				Action<string, string> failed = null;
+				Action<string> succeeded = null;
+				failed = (id, error) => {
+					AGSLeaderboardsClient.SubmitScoreFailedEvent -= failed;
+					AGSLeaderboardsClient.SubmitScoreSucceededEvent -= succeeded;
 					ValbezoDebug.LogError("[UserGameCenterGameCircle]Could not submit score: " + error);
 
 					if (completionCallback != null) {
 						completionCallback(EUserGameCenterResult.ErrorUnknown);
 					}
 				};
+				AGSLeaderboardsClient.SubmitScoreFailedEvent += failed;
 
-				AGSLeaderboardsClient.SubmitScoreSucceededEvent += (id) => {
+				succeeded = (id) => {
+					AGSLeaderboardsClient.SubmitScoreFailedEvent -= failed;
+					AGSLeaderboardsClient.SubmitScoreSucceededEvent -= succeeded;
 					if (completionCallback != null) {
 						completionCallback(EUserGameCenterResult.Success);
 					}
 				};
+				AGSLeaderboardsClient.SubmitScoreSucceededEvent += succeeded;
 
 			} else {
 				ValbezoDebug.LogError("[UserGameCenterGameCircle] Incorrect Leaderboard Id");
