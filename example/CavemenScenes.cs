@@ -98,7 +98,7 @@ public static class CavemenScenes
 		Set(screen, "_powerCardPrefab", CardView<HUDPowerCardView>(prefabs, "PowerCard").gameObject);
 		Set(screen, "_passiveCardPrefab", CardView<HUDPassiveCardView>(prefabs, "PassiveCard").gameObject);
 		Navigation(profil.gameObject, "MyCardsButton", profil, myCards, ETransitionType.FromRight);
-		Navigation(myCards.gameObject, "MyCardsBack", myCards, mainMenu, ETransitionType.FromLeft);
+		Navigation(myCards.gameObject, "MyCardsBack", myCards, mainMenu, ETransitionType.FromLeft)._isExitButton = true;
 	}
 
 	static T CardView<T>(GameObject parent, string name) where T : Component
@@ -110,12 +110,19 @@ public static class CavemenScenes
 		return view;
 	}
 
-	static void Navigation(GameObject parent, string name, UIPanel from, UIPanel to, ETransitionType transition)
+	static UINavigation Navigation(GameObject parent, string name, UIPanel from, UIPanel to, ETransitionType transition)
 	{
 		UINavigation button = Button<UINavigation>(parent, name);
 		button._panelFrom = from;
 		button._panelTo = to;
 		button._transitionType = transition;
+		return button;
+	}
+
+	/// <summary>A screen's exit button to the main menu, which the back key presses.</summary>
+	static void ExitButton(UIPanel screen, UIPanel mainMenu)
+	{
+		Navigation(screen.gameObject, "Exit", screen, mainMenu, ETransitionType.FromLeft)._isExitButton = true;
 	}
 
 	/// <summary>The offers screen in its panel: the promo items' table in a sliding panel, its
@@ -167,9 +174,15 @@ public static class CavemenScenes
 
 		GameObject menuObject = Child(root, "MainMenu", false);
 		MainMenuCavemenScreen menu = menuObject.AddComponent<MainMenuCavemenScreen>();
-		menuObject.AddComponent<UIPanel>();
+		UIPanel mainMenu = menuObject.AddComponent<UIPanel>();
 		foreach (string panel in new[] { "_gameModeMenu", "_optionsMenu", "_facebookMenu", "_profilMenu", "_shopMenu", "_offersMenu", "_loadingPanel" })
-			Set(menu, panel, Panel(root, char.ToUpper(panel[1]) + panel.Substring(2)));
+		{
+			UIPanel screen = Panel(root, char.ToUpper(panel[1]) + panel.Substring(2));
+			Set(menu, panel, screen);
+			if (panel != "_offersMenu" && panel != "_loadingPanel")
+				ExitButton(screen, mainMenu);
+		}
+		ExitButton(getMoreGames._panel, mainMenu);
 		DailyGiftPopup dailyGift = Child(root, "DailyGiftPopup", false).AddComponent<DailyGiftPopup>();
 		dailyGift._giftLabel = Label(dailyGift.gameObject, "Gift");
 		Set(menu, "_dailyGift", dailyGift);
@@ -196,8 +209,8 @@ public static class CavemenScenes
 
 		// Prefabs are assets, not objects of the scene: their holder is inactive.
 		GameObject prefabs = Child(null, "Prefabs", false);
-		MyCardsScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_profilMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), menuObject.GetComponent<UIPanel>());
-		OffersScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_offersMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), menuObject.GetComponent<UIPanel>());
+		MyCardsScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_profilMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), mainMenu);
+		OffersScreen(root, prefabs, (UIPanel)typeof(MainMenuCavemenScreen).GetField("_offersMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu), mainMenu);
 
 		new GameObject("MenuFlow").AddComponent<CavemenMenuFlow>();
 		menuObject.SetActive(true);

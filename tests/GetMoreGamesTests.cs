@@ -28,6 +28,9 @@ public class GetMoreGamesTests : EngineTest
 		Assert.Equal("YetiOnFurry_Android", other.GameID);
 		Assert.Equal("market://details?id=com.valbezo.yeti", other.Link);
 
+		// The services live over a scene load, as their singleton does.
+		Application.LoadLevelAsync("MainMenu");
+		RunUntil(() => Application.loadedLevelName == "MainMenu");
 		bool? updated = null;
 		ValbezoGetMoreGames.Instance.UpdatePlayerGamesServiceCall(r => updated = r);
 		RunUntil(() => updated != null);
@@ -60,5 +63,10 @@ public class GetMoreGamesTests : EngineTest
 		Assert.True(getMoreGames._panel.gameObject.activeInHierarchy);
 		RunUntil(() => getMoreGames._panel.transform.childCount == 1);
 		Assert.Equal("YetiOnFurry_Android market://details?id=com.valbezo.yeti", getMoreGames._panel.GetComponentInChildren<UILabel>().text);
+
+		// A second opening shows the list in place of the first's.
+		GetMoreGames.instance.DisplayGMG();
+		RunUntil(() => !EngineLoop.Busy);
+		Assert.Equal(1, getMoreGames._panel.transform.childCount);
 	}
 }

@@ -113,7 +113,9 @@ public class MenuTests : EngineTest
 		Assert.False(_menu.gameObject.activeInHierarchy);
 		Assert.Contains("PlaySound StartGame", Log);
 		EngineLoop.RunFor(0.1f);
-		Assert.Equal("Tutorial", Application.loadedLevelName);
+		// The game's levels are not in this build: the load is refused and the scene stays.
+		Assert.Contains("Level 'Tutorial' couldn't be loaded", Log);
+		Assert.NotNull(GameObject.Find("LoadingPanel"));
 
 		EngineLoop.Reset();
 		// The destroyed screen is let go, not merely equal to null.

@@ -122,7 +122,7 @@ public class ScreensTests : EngineTest
 		using (new LoaderScene())
 		{
 			StringWriter output = new StringWriter();
-			Program.Run(new StringReader("OnPopupYes\nEscape\nOnOffers\nOffersMenu.GetMoreCoins\nOnClose\nOnBack\nEscape\nOnYes\n"), output);
+			Program.Run(new StringReader("OnPopupYes\nEscape\nOnOffers\nOffersMenu.GetMoreCoins\nOnClose\nOnBack\nOnOptions\nEscape\nOnProfil\nMyCardsButton.OnClick\nEscape\nEscape\nOnYes\n"), output);
 			string[] steps = output.ToString().Split("> ");
 			Assert.Contains("[LoaderNGUI]", steps[0]);
 			Assert.Contains("[DailyGiftPopup] | Gift: 100", steps[1]);
@@ -132,8 +132,17 @@ public class ScreensTests : EngineTest
 			Assert.Contains("| Money: 100", steps[3]);
 			Assert.Contains("[CoinsPopup] | Money: 100", steps[4]);
 			Assert.Contains("[MainMenu] | Money: 100", steps[6]);
-			Assert.Contains("[ExitGameConfirmPopup] | Title: Quit", steps[7]);
-			Assert.EndsWith("The game has quit." + System.Environment.NewLine, steps[8]);
+			// The back key leaves the menu's screens to the main menu.
+			Assert.Contains("[OptionsMenu]", steps[7]);
+			Assert.Contains("[MyCardsMenu]", steps[10]);
+			foreach (int back in new[] { 8, 11 })
+			{
+				Assert.Contains("[MainMenu]", steps[back]);
+				Assert.DoesNotContain("Menu]", steps[back].Replace("[MainMenu]", ""));
+				Assert.DoesNotContain("ExitGameConfirmPopup", steps[back]);
+			}
+			Assert.Contains("[ExitGameConfirmPopup] | Title: Quit", steps[12]);
+			Assert.EndsWith("The game has quit." + System.Environment.NewLine, steps[13]);
 		}
 	}
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The studio's other games, in the menu scene: when enabled by the build config, DisplayGMG shows
-/// the list the get-more-games service gives in its panel, one label a game.
+/// the list the get-more-games service gives in its panel, one label a game, in place of the
+/// previous opening's.
 /// </summary>
 public class GetMoreGames : MonoBehaviour
 {
@@ -11,6 +12,8 @@ public class GetMoreGames : MonoBehaviour
 
 	public UIPanel _panel;
 	public GameObject _gameLabelPrefab;
+
+	private List<GameObject> _gameLabels = new List<GameObject>();
 
 	void Awake()
 	{
@@ -41,7 +44,14 @@ public class GetMoreGames : MonoBehaviour
 			ValbezoDebug.LogWarning("[GetMoreGames] No game could be got");
 			return;
 		}
+		foreach (GameObject label in _gameLabels)
+			Destroy(label);
+		_gameLabels.Clear();
 		foreach (BeanGetMoreGames game in games)
-			NGUITools.AddChild(_panel.gameObject, _gameLabelPrefab).GetComponent<UILabel>().text = game.GameID + " " + game.Link;
+		{
+			GameObject label = NGUITools.AddChild(_panel.gameObject, _gameLabelPrefab);
+			label.GetComponent<UILabel>().text = game.GameID + " " + game.Link;
+			_gameLabels.Add(label);
+		}
 	}
 }

@@ -43,7 +43,8 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; }
 
 		/// <summary>Over two frames: the objects DontDestroyOnLoad did not keep are destroyed, then
-		/// the scene the host registered under that name is built.</summary>
+		/// the scene the host registered under that name is built. A level not registered is
+		/// logged and the current scene stays.</summary>
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			AsyncOperation operation = new AsyncOperation();

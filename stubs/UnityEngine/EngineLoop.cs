@@ -89,13 +89,16 @@ namespace UnityEngine
 					continue;
 				}
 				SceneLoads.Remove(load);
+				System.Action build;
+				if (!Application.scenes.TryGetValue(load.Key, out build))
+				{
+					// As Unity does, a level not in the build is logged and the current scene stays.
+					Debug.LogError("Level '" + load.Key + "' couldn't be loaded because it has not been added to the build settings.");
+					continue;
+				}
 				foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o._keptOnLoad).ToList())
 					DestroyNow(go);
-				System.Action build;
-				if (Application.scenes.TryGetValue(load.Key, out build))
-					build();
-				else
-					Debug.LogError("Level '" + load.Key + "' couldn't be loaded because it has not been added to the build settings.");
+				build();
 				Application.loadedLevelName = load.Key;
 				operation.progress = 1f;
 				operation.isDone = true;
