@@ -47,6 +47,7 @@ public abstract class EngineTest : IDisposable
 		SetStatic(typeof(ValbezoGame), "onInitializationDone", null);
 		Valbezo.Cool.InterstitialManager.ActivateInterstitials = false;
 		SetStatic(typeof(ValbezoLocManager), "_locMap", null);
+		SetStatic(typeof(ValbezoLocManager), "_availableLanguage", new System.Collections.Generic.Dictionary<SystemLanguage, string>());
 		SetStatic(typeof(ValbezoLocManager), "bForceLanguage", false);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_fTimeFactor", 1f);
 		SetStatic(typeof(ValbezoGlobalTimeManager), "_TimerList", new System.Collections.Generic.List<ValbezoTimer>());

@@ -57,7 +57,7 @@ public class GameCenterTests : EngineTest
 		UserGameCenterGooglePlayServiceAndroid driver = new UserGameCenterGooglePlayServiceAndroid();
 		driver.Initialize(null, _results.Add);
 		Assert.Equal(R.ErrorAborted, driver.SubmitRanking(0, 1, ERankingAggregation.Best, _results.Add));
-		Assert.Equal(new[] { R.ErrorAborted, R.None }, _results);
+		Assert.Equal(new[] { R.ErrorAborted, R.ErrorAborted }, _results);
 		Assert.Equal(R.ErrorAborted, driver.UnlockAchievement(0));
 		Assert.False(driver.IsSignedIn());
 	}

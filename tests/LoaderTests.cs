@@ -91,14 +91,16 @@ public class LoaderTests : EngineTest
 	[Fact]
 	public void FailedDownloadOffersRetryThroughTheDriver()
 	{
-		File.Delete(Path.Combine(_scene.ServedFolder, "cavemen.unity3d"));
+		// The second bundle fails; the retry goes on from it, the first staying loaded.
+		BuildConfig("valbezo.authoring.asset.bundle.name.2", "second.unity3d");
+		BuildConfig("valbezo.authoring.asset.bundle.location.2", "server");
 		_scene.Load();
 		_scene.Loader.SendMessage("OnPopupYes");
 		RunUntil(() => _scene.RetryPopup.gameObject.activeInHierarchy);
 		Assert.Equal("The download failed. Check your connection and retry.", _scene.RetryLabel.text);
 		RunUntil(() => Log.Contains("Downloader error: 404"));
 
-		File.Copy(Path.Combine(System.AppContext.BaseDirectory, "www", "cavemen.unity3d"), Path.Combine(_scene.ServedFolder, "cavemen.unity3d"));
+		File.Copy(Path.Combine(System.AppContext.BaseDirectory, "www", "cavemen.unity3d"), Path.Combine(_scene.ServedFolder, "second.unity3d"));
 		_scene.Loader.SendMessage("OnRetryClick");
 		Assert.False(_scene.RetryPopup.gameObject.activeInHierarchy);
 		RunUntil(FirstSceneLoaded);
@@ -132,6 +134,16 @@ public class LoaderTests : EngineTest
 		_scene.Load();
 		_scene.Loader.SendMessage("OnPopupYes");
 		RunUntil(FirstSceneLoaded);
+
+		// A new start with a bundle not yet cached before the cached one: the download is asked for.
+		EngineLoop.Reset();
+		BuildConfig("valbezo.authoring.asset.bundle.name.1", "second.unity3d");
+		BuildConfig("valbezo.authoring.asset.bundle.name.2", "cavemen.unity3d");
+		BuildConfig("valbezo.authoring.asset.bundle.location.2", "server");
+		_scene.Load();
+		Assert.True(_scene.ConfirmPopup.gameObject.activeInHierarchy);
+		BuildConfig("valbezo.authoring.asset.bundle.name.1", "cavemen.unity3d");
+		BuildConfig("valbezo.authoring.asset.bundle.location.2", null);
 
 		// A new start: the version is cached, so no popup and no server needed.
 		EngineLoop.Reset();

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -46,5 +49,28 @@ public class LocalisationTests : EngineTest
 		label.text = "42%";
 		loc.KeyLoc = string.Empty;
 		Assert.Equal("42%", label.text);
+	}
+
+	[Fact]
+	public void ADeviceLanguageListedWithoutItsTextShowsTheKeys()
+	{
+		string languages = Path.Combine(AppContext.BaseDirectory, "Resources", "Loc", "AvailableLanguages.xml");
+		string shipped = File.ReadAllText(languages);
+		CultureInfo culture = CultureInfo.CurrentUICulture;
+		File.WriteAllText(languages, "<languages>\n\t<lang name=\"ENG\"/>\n\t<lang name=\"FRE\"/>\n</languages>\n");
+		CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+		try
+		{
+			// Added before any lookup: the device's language is the one loaded, and its text is missing.
+			ValbezoLocManager.AddEntry("Player_Name", "Ugg");
+			Assert.Equal("FRE", ValbezoLocManager.GetSuffix());
+			Assert.Equal("Ugg", ValbezoLocManager.GetLocalisation("Player_Name"));
+			Assert.Equal("Loader_Description", ValbezoLocManager.GetLocalisation("Loader_Description"));
+		}
+		finally
+		{
+			File.WriteAllText(languages, shipped);
+			CultureInfo.CurrentUICulture = culture;
+		}
 	}
 }

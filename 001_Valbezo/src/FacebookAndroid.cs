@@ -133,7 +133,7 @@ public class FacebookAndroid : FacebookDriver
 			var setStringMethodId = AndroidJNI.GetMethodID(bundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V");
 			var setByteArrayMethodId = AndroidJNI.GetMethodID(bundle.GetRawClass(), "putByteArray", "(Ljava/lang/String;[B)V");
 			// One args array is reused for all entries, and both slots are overwritten on each
-			// pass.
+			// pass; each pass releases the Java strings and JNI arguments it made.
 			object[] args = new object[2];
 
 			foreach (KeyValuePair<string,object> entry in parameters) {
@@ -146,15 +146,21 @@ public class FacebookAndroid : FacebookDriver
 					ValbezoDebug.Log("Transforming to a byte array of length : " + ((byte[])entry.Value).Length);
 
 					args[1] = (byte[])entry.Value;
-					AndroidJNI.CallObjectMethod(bundle.GetRawObject(), setByteArrayMethodId, AndroidJNIHelper.CreateJNIArgArray(args));
+					jvalue[] jniArgs = AndroidJNIHelper.CreateJNIArgArray(args);
+					AndroidJNI.CallVoidMethod(bundle.GetRawObject(), setByteArrayMethodId, jniArgs);
+					AndroidJNIHelper.DeleteJNIArgArray(args, jniArgs);
 					
 				} else {
 					
 					ValbezoDebug.Log("Transforming to String ...");
 
 					args[1] = new AndroidJavaObject("java.lang.String", entry.Value.ToString());
-					AndroidJNI.CallObjectMethod(bundle.GetRawObject(), setStringMethodId, AndroidJNIHelper.CreateJNIArgArray(args));
+					jvalue[] jniArgs = AndroidJNIHelper.CreateJNIArgArray(args);
+					AndroidJNI.CallVoidMethod(bundle.GetRawObject(), setStringMethodId, jniArgs);
+					AndroidJNIHelper.DeleteJNIArgArray(args, jniArgs);
+					((AndroidJavaObject)args[1]).Dispose();
 				}
+				((AndroidJavaObject)args[0]).Dispose();
 			}
 		}
 	}

@@ -116,10 +116,8 @@ using Valbezo;
                 }
                 bundle._info = bundle._driver.GetAssetBundleInfo (bundle._name, bundle._version);
 
-                _isAssetBundleDistant = bundle._info.isDistant;
-    
-                if (Caching.IsVersionCached (bundle._info.sUrl, bundle._version)) {
-                    _isAssetBundleDistant = false;
+                if (bundle._info.isDistant && !Caching.IsVersionCached (bundle._info.sUrl, bundle._version)) {
+                    _isAssetBundleDistant = true;
                 }
 
                 _bundles.Add (bundle);
@@ -157,6 +155,9 @@ using Valbezo;
 			{
 				foreach (AssetBundleData data in _bundles)
 				{
+					// A retry starts over: the bundles loaded before the failure stay loaded.
+					if (data._assetBundle != null)
+						continue;
 					_lastAssetBundle = data;
 					AssetBundleInfo info = data._info;
 					ValbezoDebug.Log("[Downloader] Reading asset bundle from '" + info.sUrl + "', version=" + data._version);

@@ -84,7 +84,7 @@ public class Pool
         _activationFunction = activationFunction;
         _deactivationFunction = deactivationFunction;
 
-        _prefabName = _prefab.name;
+        _prefabName = _prefab != null ? _prefab.name : null;
         initPool(poolSize);
 
         _started = true;
@@ -118,8 +118,7 @@ public class Pool
     public GameObject GetInstance()
     {
         GameObject go;
-        // A growable pool doubles when empty; note that a live size of 0 doubles to 0, so it
-        // cannot grow from empty.
+        // A growable pool doubles when empty; a live size of 0 grows to 1.
         if (_availableInstances.Count <= 0)
         {
             string err = "The pool of " + _prefabName + " is empty. " + _poolSize + " instances are currently in use. ";
@@ -128,7 +127,7 @@ public class Pool
                 err += "Since it is auto growable, attempt to double its size.";
                 // Example: 10 instances all in use, initPool(20) adds 10 new ones at indices 10 to
                 // 19.
-                initPool(_poolSize * 2);
+                initPool(Math.Max(1, _poolSize * 2));
                 if (_availableInstances.Count > 0)
                 {
                     go = NoCheckPickFromPool();

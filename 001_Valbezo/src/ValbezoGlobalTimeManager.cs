@@ -72,20 +72,16 @@ public class ValbezoGlobalTimeManager : MonoBehaviour {
 	
 				_nTimerCount -= _nTimeEventDelay;
 			}
-			foreach(ValbezoTimer MT in _TimerList)
+			// A copy, so that expired timers are removed and every timer is counted down each frame.
+			foreach(ValbezoTimer MT in _TimerList.ToArray())
 			{
-				// Only timers up to the first expired one are counted down this frame; the ones
-				// after it lose this frame.
 				MT.Counter -= deltaTime;
 
 				if(MT.Counter <= 0)
 				{
 					if(MT.CallBack!=null)
 						MT.CallBack(MT);
-					// Removing during foreach would break the enumerator, so the loop stops right
-					// after; at most one timer ends per frame.
 					_TimerList.Remove(MT);
-					break;
 
 				}
 			}

@@ -155,10 +155,12 @@ public class ValbezoLocManager
 		// Example: suffix FRE loads Loc/TextData_fre.
 		TextAsset asset = (TextAsset)Resources.Load ("Loc/TextData_" + langSuffix .ToLower());
 		
-		// On failure the map keeps its previous content, or stays null on the first load.
+		// On failure the map keeps its previous content, or is empty on the first load, so each
+		// lookup gives its key.
 		if (asset == null) 
 		{
 			ValbezoDebug.LogError ("Could not parse localization!");
+			_locMap = _locMap ?? new Dictionary<string, string> ();
 			return;
 		}
 		
@@ -322,7 +324,7 @@ public class ValbezoLocManager
 	{
 		if (_locMap == null) 
 		{
-			// Skips the available languages file, so a first call here always loads ENG.
+			InitAvailableLanguage ();
 			LoadXml ();
 		}
 

@@ -186,6 +186,7 @@ public class VersionedFileManager
 
 					WriteInFile(downloadedFile.text, _localFolder+_saveFileName);
 					WriteInFile(version, _localFolder+_versionFileName);
+					_isVersionNegative = false;
 					
 					_callbackDownloaded();
 				}

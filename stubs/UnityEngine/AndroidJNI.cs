@@ -20,11 +20,10 @@ namespace UnityEngine
 			return Register(name);
 		}
 
-		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
+		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
 		{
 			object[] values = Array.ConvertAll(args, a => a.l == IntPtr.Zero ? a.obj : _handles[a.l.ToInt32()]);
 			((AndroidJavaObject)_handles[obj.ToInt32()]).Invoke((string)_handles[methodID.ToInt32()], values);
-			return IntPtr.Zero;
 		}
 	}
 
@@ -34,6 +33,9 @@ namespace UnityEngine
 		{
 			return Array.ConvertAll(args, a => a is AndroidJavaObject ? new jvalue { l = ((AndroidJavaObject)a).GetRawObject() } : new jvalue { obj = a });
 		}
+
+		/// <summary>There is no Java heap here: the arguments hold no reference to release.</summary>
+		public static void DeleteJNIArgArray(object[] args, jvalue[] jniArgs) { }
 	}
 
 	public struct jvalue

@@ -68,6 +68,7 @@ namespace UnityEngine
 			Gizmos.Reset();
 			Application.quitCalled = false;
 			AGSClient.Reset();
+			AssetBundle.Loaded.Clear();
 		}
 
 		/// <summary>Stand-in only: the application is paused or resumed; every behaviour gets OnApplicationPause.</summary>

@@ -17,6 +17,7 @@ namespace UnityEngine
 		private volatile float _progress;
 		private byte[] _bytes;
 		private string _error;
+		private AssetBundle _assetBundle;
 
 		public WWW(string url) : this(url, url, null, null) { }
 
@@ -34,7 +35,21 @@ namespace UnityEngine
 		public float progress { get { return _progress; } }
 		public string error { get { return _done ? _error : null; } }
 		public string text { get { return _done && _bytes != null ? Encoding.UTF8.GetString(_bytes) : ""; } }
-		public AssetBundle assetBundle { get { return _done && _error == null ? new AssetBundle() : null; } }
+		/// <summary>As in Unity, a bundle that is loaded can't be loaded again (nothing unloads one here).</summary>
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (_assetBundle == null && _done && _error == null)
+				{
+					if (AssetBundle.Loaded.Add(url))
+						_assetBundle = new AssetBundle();
+					else
+						Debug.LogError("The AssetBundle '" + url + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+				}
+				return _assetBundle;
+			}
+		}
 
 		internal override bool Ready { get { return _done; } }
 
@@ -144,5 +159,7 @@ namespace UnityEngine
 	// Stand-in for Unity's AssetBundle: no renderer, so the bundle's content (art) is never read.
 	public sealed class AssetBundle : Object
 	{
+		/// <summary>The urls of the bundles loaded in this run.</summary>
+		internal static readonly System.Collections.Generic.HashSet<string> Loaded = new System.Collections.Generic.HashSet<string>();
 	}
 }

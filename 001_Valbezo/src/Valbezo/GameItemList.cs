@@ -212,7 +212,7 @@ namespace Valbezo
 		
 		public bool IsNonConsumableOnly
 		{
-			get { return !IsConsumableOnly; }
+			get { return !IsConsumableOnly && !Items.Any(gameItem => gameItem.Consumable); }
 		}
 		
 		public bool IsConsumableOnly

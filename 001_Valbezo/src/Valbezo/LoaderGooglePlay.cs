@@ -20,6 +20,7 @@ namespace Valbezo
             ValbezoDebug.Log("[LoaderGooglePlay] JNI call getLocalPathToExpansionFile");
 
             info.sUrl = busPlugin.Call<string>("getLocalPathToExpansionFile", sAssetBundleName);
+			busPlugin.Dispose();
 			info.isDistant = true;
 			
 			return info;
@@ -39,6 +40,7 @@ namespace Valbezo
             ValbezoDebug.Log("[LoaderGooglePlay] JNI call retryDownload");
 			
 			busPlugin.Call("retryDownload");	
+			busPlugin.Dispose();
 			return true;
 		}
 		

@@ -51,9 +51,9 @@ namespace Valbezo
 				// 100.0f is a progress percentage, so this marks the achievement fully complete.
 				AGSAchievementsClient.UpdateAchievementProgress (_config.AchievementsGameCircleCorrespondance[achievementId], 100.0f);
 
-				AGSAchievementsClient.UpdateAchievementFailedEvent += (id, error) => {
-					ValbezoDebug.LogError("[UserGameCenterGameCircle]Could not update achievement id " + id + " due to the following error: " + error);
-				};
+				// Hooked once, however many achievements are unlocked.
+				AGSAchievementsClient.UpdateAchievementFailedEvent -= OnUpdateAchievementFailed;
+				AGSAchievementsClient.UpdateAchievementFailedEvent += OnUpdateAchievementFailed;
 
 			} else {
 				result = EUserGameCenterResult.ErrorUnknown;
@@ -62,6 +62,11 @@ namespace Valbezo
 			// Success only means the request was handed to GameCircle. A later failure arrives
 			// through the failed event and is only logged.
 			return result;
+		}
+
+		static void OnUpdateAchievementFailed(string id, string error)
+		{
+			ValbezoDebug.LogError("[UserGameCenterGameCircle]Could not update achievement id " + id + " due to the following error: " + error);
 		}
 
 		#endregion

@@ -147,7 +147,7 @@ namespace Valbezo
 					return EUserGameCenterResult.Success;
 				}
 				if (completionCallback != null)
-					completionCallback (EUserGameCenterResult.None);
+					completionCallback (EUserGameCenterResult.ErrorAborted);
 				return EUserGameCenterResult.ErrorAborted;
 			}
 			ValbezoDebug.LogError ("[UserGameCenterGooglePlayServiceAndroid] SubmitRanking: incorrect leaderboard Id. Missing build config var: "+ leaderboardBuildConfigVarName);
@@ -188,8 +188,10 @@ namespace Valbezo
 			string leaderboardBuildConfigVarName = "valbezo.game.leaderboards.Leaderboard_" + string.Format("{0:00}", leaderboardId + 1);
 			string leaderboardId_value = BuildConfigVariables.Instance.GetVariable (leaderboardBuildConfigVarName);
 			if (leaderboardId_value != null) {
-				ValbezoDebug.Log("[UserGameCenterGooglePlay] JNI call showLeaderboardsUI");
-				_javaInstance.Call("showLeaderboardsUI", leaderboardId_value);
+				if (_javaInstance != null) {
+					ValbezoDebug.Log("[UserGameCenterGooglePlay] JNI call showLeaderboardsUI");
+					_javaInstance.Call("showLeaderboardsUI", leaderboardId_value);
+				}
 			} else {
 				ValbezoDebug.LogError ("[UserGameCenterGooglePlayServiceAndroid] ShowLeaderboardsUI: incorrect leaderboard Id. Missing build config var: "+ leaderboardBuildConfigVarName);
 			}

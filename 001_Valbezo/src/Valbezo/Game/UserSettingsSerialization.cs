@@ -69,9 +69,14 @@ namespace Valbezo.Game {
         {
             var formatter = new BinaryFormatter();
             formatter.Binder = new VersionDeserializationBinder();
-            data = (T) formatter.Deserialize(stream);
-
-            stream.Close();
+            try
+            {
+                data = (T) formatter.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         public static ESaveValbezoError Save<T>(T data)
@@ -85,15 +90,8 @@ namespace Valbezo.Game {
             _lastSaveTime = Time.time;
             try
             {
-                Stream stream = null;
-                if (bUsePlayerPref)
-                {
-                    stream = new MemoryStream();
-                }
-                else
-                {
-                    stream = File.Open(path, FileMode.Create);
-                }
+                // Serialized in memory first, so a failure leaves the previous save whole.
+                Stream stream = new MemoryStream();
                 WriteObject<T>(stream, data);
 
                 if (bUsePlayerPref)
@@ -116,6 +114,10 @@ namespace Valbezo.Game {
                     }
 
                     PlayerPrefs.Save();
+                }
+                else
+                {
+                    File.WriteAllBytes(path, ((MemoryStream)stream).ToArray());
                 }
 
                 stream.Close();
