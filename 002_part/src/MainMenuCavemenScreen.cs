@@ -78,7 +78,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		ValbezoGame.onInitializationDone += HandleGameCenterButtonsOnInitDone;
 
 		bool alreadyStarted;
-		if (Valbezo.Game.UserSettings.Instance.GetStoredValue(EEnvDict.PERSITENT, "alreadyStarted", out alreadyStarted) && !alreadyStarted)
+		if (!Valbezo.Game.UserSettings.Instance.GetStoredValue(EEnvDict.PERSITENT, "alreadyStarted", out alreadyStarted) || !alreadyStarted)
 		{
 #if AMAZON_SWRVE
 			SwrveTracker.Instance.App_start();
@@ -138,6 +138,9 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	private void OnDestroy()
 	{
 		CavemenSingleton.MainMenuCavemenScreen = null;
+		ValbezoGame.onInitializationDone -= HandleGameCenterButtonsOnInitDone;
+		ValbezoGame.onInitializationDone -= ShowSplashScreen;
+		NotificationsManager.AllPopupAreFinished -= ShowDailyGift;
 	}
 
 	#endregion methodes	
@@ -458,7 +461,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 
 		float duration = 0.5f;
 		UITweener.Method m = UITweener.Method.EaseOut;
-		dest.transform.localPosition.Set(0.0f, -height, 0.0f);
+		dest.transform.localPosition = new Vector3(0.0f, -height, 0.0f);
 		TweenPosition tween1 = dest.gameObject.AddComponent<TweenPosition>();
 		tween1.duration = duration;
 		tween1.from = posDest;
@@ -477,8 +480,11 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		tween2.method = m;
 	}
 
-	private void FinishTransition()
+	// The slide's tweens are destroyed once it ends, so they don't pile up over openings.
+	private void FinishTransition(UITweener tween)
 	{
+		Destroy(tween);
+		Destroy(GetComponent<TweenPosition>());
 		NavigationManager.SetActiveState(GetComponent<UIPanel>().transform, false);
 	}
 	

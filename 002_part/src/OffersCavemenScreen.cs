@@ -114,11 +114,10 @@ public class OffersCavemenScreen : MonoBehaviour
         delegate (Valbezo.ShopEntry x, Valbezo.ShopEntry y)
         {
             int xorder;
-            // An entry whose tag value is not an integer is sorted after the other entry. If both
-            // fail, x goes after y and y goes after x, so the order between such entries is not
-            // consistent.
+            // An entry whose tag value is not an integer is sorted after an entry whose value is;
+            // two such entries are equal.
             if (!int.TryParse(x.GetTagValue(_appear), out xorder))
-                return 1;
+                return int.TryParse(y.GetTagValue(_appear), out xorder) ? 1 : 0;
 
             int yorder;
             if (!int.TryParse(y.GetTagValue(_appear), out yorder))
