@@ -91,7 +91,7 @@ namespace Valbezo.Game {
             try
             {
                 // Serialized in memory first, so a failure leaves the previous save whole.
-                Stream stream = new MemoryStream();
+                MemoryStream stream = new MemoryStream();
                 WriteObject<T>(stream, data);
 
                 if (bUsePlayerPref)
@@ -117,7 +117,7 @@ namespace Valbezo.Game {
                 }
                 else
                 {
-                    File.WriteAllBytes(path, ((MemoryStream)stream).ToArray());
+                    File.WriteAllBytes(path, stream.ToArray());
                 }
 
                 stream.Close();
