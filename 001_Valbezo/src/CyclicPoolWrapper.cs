@@ -48,7 +48,7 @@ public class CyclicPoolWrapper
     }
     public void Start(GameObject owner)
     {
-        _pool.Start(owner, Pool.InstanciateBasicFunction, (Pool.Initializer)null, (Pool.Initializer)null, (Pool.Initializer)null);
+        _pool.Start(owner, Pool.InstanciateBasicFunction, null, null, null);
     }
     public void Start(GameObject owner, Pool.Initializer initFunction)
     {

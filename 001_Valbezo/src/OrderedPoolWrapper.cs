@@ -75,7 +75,7 @@ public class OrderedPoolWrapper
 
     public void Start(GameObject owner)
     {
-        _pool.Start(owner, Pool.InstanciateBasicFunction, (Pool.Initializer)null, (Pool.Initializer)null, (Pool.Initializer)null);
+        _pool.Start(owner, Pool.InstanciateBasicFunction, null, null, null);
     }
     public void Start(GameObject owner, Pool.Initializer initFunction)
     {

@@ -51,11 +51,11 @@ public class Pool
 
     public void Start(GameObject owner)
     {
-        Start(owner, InstanciateBasicFunction, (Initializer)null, (Initializer)null, (Initializer)null);
+        Start(owner, InstanciateBasicFunction, null, null, null);
     }
     public void Start(GameObject owner, Instantiator instantiateFunction)
     {
-        Start(owner, instantiateFunction, (Initializer)null, (Initializer)null, (Initializer)null);
+        Start(owner, instantiateFunction, null, null, null);
     }
     public void Start(GameObject owner, Initializer initFunction)
     {
@@ -63,7 +63,7 @@ public class Pool
     }
     public void Start(GameObject owner, Instantiator instantiateFunction, Initializer initFunction)
     {
-        Start(owner, instantiateFunction, initFunction, (Initializer)null, (Initializer)null);
+        Start(owner, instantiateFunction, initFunction, null, null);
     }
 
     public void Start(GameObject owner, Initializer initFunction, Initializer activationFunction, Initializer deactivationFunction)
