@@ -24,15 +24,14 @@ public class VersionedFileManager
 		this._callbackIsOk = callbackIsOk;
 		this._callbackDownloaded = callbackDownloaded;
 		this._localFolder = Application.persistentDataPath+"/";
-		string text;
-		bool storedValue = UserSettings.Instance.GetStoredValue(EEnvDict.Shop, this._envValueName, out text);
-		if (!storedValue)
+		string nextDownloadTime;
+		if (!UserSettings.Instance.GetStoredValue(EEnvDict.Shop, this._envValueName, out nextDownloadTime))
 		{
-			text = "0";
+			nextDownloadTime = "0";
 		}
 		// A missing stored value parses as "0", which is file time 0 and lies in the past, so the
 		// first refresh always downloads.
-		this._nextDownloadDate = DateTime.FromFileTime(long.Parse(text));
+		this._nextDownloadDate = DateTime.FromFileTime(long.Parse(nextDownloadTime));
 		// A negative version found on disk at start-up keeps the downloaded copy unused until the
 		// version changes.
 		if (this.GetVersionFromLocalFile() < 0)
@@ -48,13 +47,7 @@ public class VersionedFileManager
 		// the next day.
 		if (now > this._nextDownloadDate)
 		{
-			ValbezoDebug.Log(string.Concat(new string[]
-			{
-				"[VersionedFileManager] Refreshing ",
-				this._fileNameIdentifier,
-				" ! Downloading distant version : ",
-				this._versionFileName
-			}));
+			ValbezoDebug.Log("[VersionedFileManager] Refreshing " + this._fileNameIdentifier + " ! Downloading distant version : " + this._versionFileName);
 			UserSettings.Instance.SetStoredValue(EEnvDict.Shop, this._envValueName, now.AddDays(1.0).ToFileTime().ToString());
 			this._nextDownloadDate = now.AddDays(1.0);
 			this.DownloadVersion();
@@ -254,8 +247,7 @@ public class VersionedFileManager
 	
 	bool CheckDownloadedSave(string downloadedSave)
 	{
-		string unencrypted = null;			
-		unencrypted = EncryptorDecryptor.Instance.DecryptAndBase64(downloadedSave, null);
+		string unencrypted = EncryptorDecryptor.Instance.DecryptAndBase64(downloadedSave, null);
 		
 		return _callbackIsOk(unencrypted);
 	}
