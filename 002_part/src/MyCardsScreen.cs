@@ -42,7 +42,7 @@ public class MyCardsScreen : MonoBehaviour
     {
         // Single-use cards are left out, so only reusable cards are listed.
         _powerCards = GetPowerCardWithoutUniqueUse(CavemenSingleton.PlayerCardManager.GetPowerCards());
-        _passiveCards = GetPowerCardWithoutUniqueUse(CavemenSingleton.PlayerCardManager.GetPassiveCards());
+        _passiveCards = GetPassiveCardWithoutUniqueUse(CavemenSingleton.PlayerCardManager.GetPassiveCards());
 
         SortPowerCard();
         SortPassiveCard();
@@ -88,11 +88,7 @@ public class MyCardsScreen : MonoBehaviour
         return res;
     }
 
-    /// <summary>
-    /// Overload for passive cards; despite its name it filters the same way as the power card
-    /// version.
-    /// </summary>
-    private List<PassiveCard> GetPowerCardWithoutUniqueUse(List<PassiveCard> passiveCardsList)
+    private List<PassiveCard> GetPassiveCardWithoutUniqueUse(List<PassiveCard> passiveCardsList)
     {
         List<PassiveCard> res = new List<PassiveCard>();
         foreach (PassiveCard pc in passiveCardsList)
