@@ -55,7 +55,7 @@ public class ValbezoLocManager
 		// A missing key returns the key itself so the text stays visible.
 		return sKey;
 	}
-	private static bool bLogError1 = false;
+	private static bool bMissingAvailableLanguagesLogged = false;
 	public static void InitAvailableLanguage()
 	{
 		// Without this file English is the only language shown and loading falls back to ENG.
@@ -64,10 +64,10 @@ public class ValbezoLocManager
 		if (asset == null) 
 		{
 			// Logs only once, as this can be reached on every reload.
-			if(!bLogError1)
+			if(!bMissingAvailableLanguagesLogged)
 			{
 				ValbezoDebug.LogError ("Could not parse localization!");
-				bLogError1 = true;
+				bMissingAvailableLanguagesLogged = true;
 			}
 			
 			if( !_listLanguagesDisplayed.Contains( SystemLanguage.English) )
@@ -146,7 +146,7 @@ public class ValbezoLocManager
 	
 		LoadXml ();
 	}
-	private static bool bLogError2 = false;
+	private static bool bNoAvailableLanguageLogged = false;
 	
 	static void LoadXml() 
 	{
@@ -260,10 +260,10 @@ public class ValbezoLocManager
 		}
 		else
 		{
-			if(!bLogError2)
+			if(!bNoAvailableLanguageLogged)
 			{
 				ValbezoDebug.LogError ("[Loc] AvailableLanguages.xml may be empty or missing. The default language is set to English");
-				bLogError2 = true;
+				bNoAvailableLanguageLogged = true;
 			}
 			
 			return "ENG";
