@@ -285,7 +285,6 @@ using Valbezo;
                 }
                 progress /= _bundles.Count;
 
-                int iPercent = Mathf.RoundToInt(progress * 100);
                 _loadingFilledSprite.sliderValue = progress;
 				if (!downloadError)
 				{
