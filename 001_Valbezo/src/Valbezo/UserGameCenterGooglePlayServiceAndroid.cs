@@ -38,7 +38,7 @@ namespace Valbezo
 
 		}
 
-		#region IGameCenter implementation
+		#region IUserGameCenter implementation
 
 		/// <summary>
 		/// No native setup happens here. The config is not read, and on Android success is reported
@@ -58,7 +58,7 @@ namespace Valbezo
 
 		#endregion
 
-		#region IGameCenterSigner implementation
+		#region IUserSignIn implementation
 
 		public bool IsSignedIn ()
 		{
@@ -127,7 +127,7 @@ namespace Valbezo
 			return EUserGameCenterResult.ErrorUnknown;
 		}
 
-		#region IGameCenterRanking implementation
+		#region IUserRankingWriter implementation
 
 		public EUserGameCenterResult SubmitRanking (uint leaderboardId, long score, ERankingAggregation rankingAggregation, Action<EUserGameCenterResult> completionCallback)
 		{
