@@ -165,10 +165,10 @@ public class NavigationManager : MonoBehaviour
 
         // A null root is only logged; this line then throws on it.
         _iCamHeight = root.activeHeight;
-        Vector3 start = new Vector3(0, 0, 0);
-        Vector3 end = new Vector3(0, 0, 0);
-        Vector3 start2 = new Vector3(0, 0, 0);
-        Vector3 end2 = new Vector3(0, 0, 0);
+        Vector3 destStart = new Vector3(0, 0, 0);
+        Vector3 destEnd = new Vector3(0, 0, 0);
+        Vector3 srcStart = new Vector3(0, 0, 0);
+        Vector3 srcEnd = new Vector3(0, 0, 0);
 
         float fCameraRatio = Camera.allCameras[0].aspect;
         
@@ -176,28 +176,28 @@ public class NavigationManager : MonoBehaviour
         {
             case ETransitionType.FromBottom:
                 {
-                    start.Set(0, -_iCamHeight, 0);
-                    end2.Set(0, _iCamHeight, 0);
+                    destStart.Set(0, -_iCamHeight, 0);
+                    srcEnd.Set(0, _iCamHeight, 0);
                     break;
                 }
             case ETransitionType.FromTop:
                 {
-                    start.Set(0, _iCamHeight, 0);
-                    end2.Set(0, -_iCamHeight, 0);
+                    destStart.Set(0, _iCamHeight, 0);
+                    srcEnd.Set(0, -_iCamHeight, 0);
                     break;
                 }
             case ETransitionType.FromLeft:
                 {
                     // Horizontal offset is the height times the first camera's aspect, the screen
                     // width in UI units; e.g. height 720 at aspect 16/9 gives 1280.
-                    start.Set(-_iCamHeight * fCameraRatio, 0, 0);
-                    end2.Set(_iCamHeight * fCameraRatio, 0, 0);
+                    destStart.Set(-_iCamHeight * fCameraRatio, 0, 0);
+                    srcEnd.Set(_iCamHeight * fCameraRatio, 0, 0);
                     break;
                 }
             case ETransitionType.FromRight:
                 {
-                    start.Set(_iCamHeight * fCameraRatio,0, 0);
-                    end2.Set(-_iCamHeight * fCameraRatio, 0, 0);
+                    destStart.Set(_iCamHeight * fCameraRatio,0, 0);
+                    srcEnd.Set(-_iCamHeight * fCameraRatio, 0, 0);
                     break;
                 }
         }
@@ -210,8 +210,8 @@ public class NavigationManager : MonoBehaviour
             _Destination.transform.localPosition.Set(0, -_iCamHeight, 0);
             _DestTween = _Destination.gameObject.AddComponent<TweenPosition>();
             _DestTween.duration = duration;
-            ((TweenPosition)_DestTween).from = start;
-            ((TweenPosition)_DestTween).to = end;
+            ((TweenPosition)_DestTween).from = destStart;
+            ((TweenPosition)_DestTween).to = destEnd;
             // FinishTransition runs once, when the destination tween ends; both tweens share one
             // duration.
             _DestTween.eventReceiver = gameObject;
@@ -225,8 +225,8 @@ public class NavigationManager : MonoBehaviour
         {
             _SrcTween = _Source.gameObject.AddComponent<TweenPosition>();
             _SrcTween.duration = duration;
-            ((TweenPosition)_SrcTween).from = start2;
-            ((TweenPosition)_SrcTween).to = end2;
+            ((TweenPosition)_SrcTween).from = srcStart;
+            ((TweenPosition)_SrcTween).to = srcEnd;
             _SrcTween.Play(true);
             _SrcTween.method = m;
 
