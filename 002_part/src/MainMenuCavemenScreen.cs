@@ -450,7 +450,7 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		UIRoot uiRoot = (UIRoot) FindObjectOfType(typeof(UIRoot));
 		int height = uiRoot.activeHeight;
 		Vector3 posDest = new Vector3(0.0f,0.0f,0.0f);
-		Vector3 posScr = new Vector3(0.0f,0.0f,0.0f);
+		Vector3 posSrc = new Vector3(0.0f,0.0f,0.0f);
 		
 		Vector3 posOrigin = new Vector3(0.0f, 0.0f, 0.0f);
 		Vector3 posLimited = new Vector3(0.0f, 0.0f, 0.0f);
@@ -462,22 +462,22 @@ public class MainMenuCavemenScreen : MonoBehaviour
 		float duration = 0.5f;
 		UITweener.Method m = UITweener.Method.EaseOut;
 		dest.transform.localPosition = new Vector3(0.0f, -height, 0.0f);
-		TweenPosition tween1 = dest.gameObject.AddComponent<TweenPosition>();
-		tween1.duration = duration;
-		tween1.from = posDest;
-		tween1.to = posOrigin;
+		TweenPosition destTween = dest.gameObject.AddComponent<TweenPosition>();
+		destTween.duration = duration;
+		destTween.from = posDest;
+		destTween.to = posOrigin;
 
-		tween1.eventReceiver = gameObject;
-		tween1.callWhenFinished = "FinishTransition";
-		tween1.Play(true);
-		tween1.method = m;
+		destTween.eventReceiver = gameObject;
+		destTween.callWhenFinished = "FinishTransition";
+		destTween.Play(true);
+		destTween.method = m;
 		
-		TweenPosition tween2 = GetComponent<UIPanel>().gameObject.AddComponent<TweenPosition>();
-		tween2.duration = duration;
-		tween2.from = posScr;
-		tween2.to = posLimited;
-		tween2.Play(true);
-		tween2.method = m;
+		TweenPosition srcTween = GetComponent<UIPanel>().gameObject.AddComponent<TweenPosition>();
+		srcTween.duration = duration;
+		srcTween.from = posSrc;
+		srcTween.to = posLimited;
+		srcTween.Play(true);
+		srcTween.method = m;
 	}
 
 	// The slide's tweens are destroyed once it ends, so they don't pile up over openings.
