@@ -336,12 +336,12 @@ public class MainMenuCavemenScreen : MonoBehaviour
 	private void HandleHighScoreDisplay()
 	{
 		_money.text = Shop.Instance.CurrentMoney.ToString();
-		int easyHighScore = ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_EASY);
-		easyHighScore = (easyHighScore > ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_NORMAL))
-			? (easyHighScore): (ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_NORMAL));
-		easyHighScore = (easyHighScore > ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_HARD))
-			? (easyHighScore) : (ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_HARD));
-		_bestScore.text = easyHighScore.ToString();
+		int highScore = ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_EASY);
+		highScore = (highScore > ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_NORMAL))
+			? (highScore): (ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_NORMAL));
+		highScore = (highScore > ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_HARD))
+			? (highScore) : (ScoreManager.HighScore(WaveManager.EDifficulty.E_DIFFICULTY_HARD));
+		_bestScore.text = highScore.ToString();
 		
 	}
 	
