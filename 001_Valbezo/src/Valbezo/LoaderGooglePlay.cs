@@ -11,16 +11,16 @@ namespace Valbezo
 		{
 			AssetBundleInfo info = new AssetBundleInfo ();
 
-			AndroidJavaObject busPlugin;
+			AndroidJavaObject downloaderPlugin;
 			using (AndroidJavaClass pluginClass = new AndroidJavaClass ("com.valbezo.google.downloader.GoogleDownloaderPlugin"))
 			{
-				busPlugin = pluginClass.CallStatic<AndroidJavaObject> ("instance");
+				downloaderPlugin = pluginClass.CallStatic<AndroidJavaObject> ("instance");
 			}
 			
             ValbezoDebug.Log("[LoaderGooglePlay] JNI call getLocalPathToExpansionFile");
 
-            info.sUrl = busPlugin.Call<string>("getLocalPathToExpansionFile", sAssetBundleName);
-			busPlugin.Dispose();
+            info.sUrl = downloaderPlugin.Call<string>("getLocalPathToExpansionFile", sAssetBundleName);
+			downloaderPlugin.Dispose();
 			info.isDistant = true;
 			
 			return info;
@@ -31,16 +31,16 @@ namespace Valbezo
 			_resumeCallback = completionCallback;
 			Caching.CleanCache();
 			
-			AndroidJavaObject busPlugin;
+			AndroidJavaObject downloaderPlugin;
 			using (AndroidJavaClass pluginClass = new AndroidJavaClass ("com.valbezo.google.downloader.GoogleDownloaderPlugin"))
 			{
-				busPlugin = pluginClass.CallStatic<AndroidJavaObject> ("instance");
+				downloaderPlugin = pluginClass.CallStatic<AndroidJavaObject> ("instance");
 			}
 
             ValbezoDebug.Log("[LoaderGooglePlay] JNI call retryDownload");
 			
-			busPlugin.Call("retryDownload");	
-			busPlugin.Dispose();
+			downloaderPlugin.Call("retryDownload");	
+			downloaderPlugin.Dispose();
 			return true;
 		}
 		
