@@ -69,7 +69,7 @@ namespace Valbezo
         public Action _backNavigationAndroidHandler;
         
 
-        // : handling reentricity of caching and showing interstitials
+        // Handling reentrancy of caching and showing interstitials
         bool _isAlreadyCachingInterstitial;
         int _currentCacheInterstitialIndice;
         int _startCacheInterstitialIndice;
@@ -77,7 +77,7 @@ namespace Valbezo
         int _currentShowInterstitialIndice;
         int _startShowInterstitialIndice;
 
-        // : handling reentricity of caching and showing offers from the ads providers
+        // Handling reentrancy of caching and showing offers from the ads providers
         bool _isAlreadyShowingOffer;
         int _currentShowOfferIndice;
         int _startShowOfferIndice;
