@@ -103,8 +103,7 @@ namespace Valbezo.Game {
                         binaryReader.BaseStream.Position = 0;
                         while (binaryReader.BaseStream.Position < binaryReader.BaseStream.Length)
                         {
-                            byte[] readableBuffer = new byte[MAX_STRING_LENGTH];
-                            readableBuffer = binaryReader.ReadBytes(MAX_STRING_LENGTH);
+                            byte[] readableBuffer = binaryReader.ReadBytes(MAX_STRING_LENGTH);
                             string stringBuffer = System.Convert.ToBase64String(readableBuffer);
                             PlayerPrefs.SetString(GetSavePlayerPrefName(iPlayerPrefKey), stringBuffer);
                             iPlayerPrefKey++;
@@ -180,16 +179,16 @@ namespace Valbezo.Game {
                     }
 
                     ValbezoDebug.Log("[Save] Total length = " + iTotalLength);
-                    byte[] memSteamArray = new byte[iTotalLength];
+                    byte[] memStreamArray = new byte[iTotalLength];
                     int iCopyIndex = 0;
                     foreach (byte[] array in listOfBytes)
                     {
-                        array.CopyTo(memSteamArray, iCopyIndex);
+                        array.CopyTo(memStreamArray, iCopyIndex);
                         iCopyIndex+=array.Length;
                     }
 
                     ValbezoDebug.Log("[Save] Arrays concatenated");
-                    stream = new MemoryStream(memSteamArray);
+                    stream = new MemoryStream(memStreamArray);
 
                 }
                 else
