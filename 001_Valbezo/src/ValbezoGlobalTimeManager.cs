@@ -73,15 +73,15 @@ public class ValbezoGlobalTimeManager : MonoBehaviour {
 				_nTimerCount -= _nTimeEventDelay;
 			}
 			// A copy, so that expired timers are removed and every timer is counted down each frame.
-			foreach(ValbezoTimer MT in _TimerList.ToArray())
+			foreach(ValbezoTimer timer in _TimerList.ToArray())
 			{
-				MT.Counter -= deltaTime;
+				timer.Counter -= deltaTime;
 
-				if(MT.Counter <= 0)
+				if(timer.Counter <= 0)
 				{
-					if(MT.CallBack!=null)
-						MT.CallBack(MT);
-					_TimerList.Remove(MT);
+					if(timer.CallBack!=null)
+						timer.CallBack(timer);
+					_TimerList.Remove(timer);
 
 				}
 			}
@@ -90,23 +90,23 @@ public class ValbezoGlobalTimeManager : MonoBehaviour {
 
 	static public ValbezoTimer StartTimer(int Length, Action<ValbezoTimer> callback)
 	{
-		ValbezoTimer mt =  new ValbezoTimer();
-		mt.Counter = Length;
-		mt.CallBack = callback;
-		mt.InitialLength = Length;
+		ValbezoTimer timer =  new ValbezoTimer();
+		timer.Counter = Length;
+		timer.CallBack = callback;
+		timer.InitialLength = Length;
 
-		_TimerList.Add(mt);
+		_TimerList.Add(timer);
 
-		return mt;
+		return timer;
 	}
 
 	static public void StopTimer(ValbezoTimer timertoStop)
 	{
-		foreach(  ValbezoTimer MT in _TimerList)
+		foreach(  ValbezoTimer timer in _TimerList)
 		{
-			if(MT==timertoStop)
+			if(timer==timertoStop)
 			{
-				_TimerList.Remove(MT);
+				_TimerList.Remove(timer);
 				return;
 			}
 		}
@@ -114,14 +114,14 @@ public class ValbezoGlobalTimeManager : MonoBehaviour {
 		ValbezoDebug.LogWarning("[TimeManager] StopTimer,  timer not found !");
 	}
 
-	static public void ResetTimer(ValbezoTimer timertoStop)
+	static public void ResetTimer(ValbezoTimer timerToReset)
 	{
-		foreach (ValbezoTimer MT in _TimerList)
+		foreach (ValbezoTimer timer in _TimerList)
 		{
-			if(MT==timertoStop)
+			if(timer==timerToReset)
 			{
 				// Zero makes the timer fire on the next Update rather than restart.
-				MT.Counter = 0;
+				timer.Counter = 0;
 				return;
 
 			}
