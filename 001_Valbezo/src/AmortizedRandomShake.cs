@@ -56,7 +56,7 @@ public class AmortizedRandomShake : CameraFx
 		_amortizement = amortizement;
 		// One full cycle of eight points per period, so frequency is cycles per second and this is
 		// cycles-per-point scaled to the whole walk.
-		_timeRatioFactor = frequency / 8.0f;
+		_timeRatioFactor = frequency / _randomShakeNormalizedPoints.Length;
 		_duration = duration;
 		// Ratio units count cycles. Example: frequency 16, duration 2 gives factor 2 and total
 		// ratio 4.
