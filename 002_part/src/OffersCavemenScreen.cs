@@ -131,9 +131,8 @@ public class OffersCavemenScreen : MonoBehaviour
         for (int i = 0; i < _listShopEntries.Count; i++)
         {
             var shopEntry = _listShopEntries[i];
-            PromoItem item = null;
             GameObject go = NGUITools.AddChild(_tablePannel.gameObject, _promoItemPrefab.gameObject);
-            item = go.GetComponent<PromoItem>();
+            PromoItem item = go.GetComponent<PromoItem>();
             item.transform.localPosition = new Vector3(0, 0, 0);
             item.transform.localScale = Vector3.one;
             InitPromoInfo(shopEntry, item, shopEntry.Name);
